@@ -1,0 +1,23 @@
+using System.Net;
+using System.Net.Sockets;
+
+namespace Config
+{
+    public class ClientSession
+    {
+        public Socket ClientSocket { get; set; }
+        public string IP;
+
+        public ClientSession(Socket clientSocket)
+        {
+            ClientSocket = clientSocket;
+            IP = GetIPStr();
+        }
+
+        public string GetIPStr()
+        {
+            string res =((IPEndPoint)ClientSocket.RemoteEndPoint).Address.ToString();
+            return res;
+        }
+    }
+}
