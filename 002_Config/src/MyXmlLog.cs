@@ -502,7 +502,7 @@ namespace Config
         {
             uint uomax = (uint)md.uomax;
             uint iomax = (uint)md.iomax;
-            MyFloat.setUvi(uomax, iomax, 1);
+            MyFloat.setUvi(uomax, iomax);
         }
 
         /// <summary>

@@ -1,8 +1,3 @@
-using DALIOBJECT.DALIMasterInterface;
-using DALIOBJECT_API.DALIMasterInterface;
-using Obidisc4Net;
-using OBIDISC4NET_API.IDISCLib;
-using OBIDISC4NET_API.Lib;
 using System;
 using System.Linq;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement;

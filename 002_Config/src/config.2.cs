@@ -1,4 +1,3 @@
-using RENRIFEN_IPS_V2;
 using ICSharpCode.SharpZipLib.Zip;
 using System;
 using System.IO;

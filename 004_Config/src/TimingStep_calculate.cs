@@ -77,7 +77,7 @@ namespace Config
         }
         private void ApplyResource()
         {
-            System.ComponentModel.ComponentResourceManager c = new System.ComponentModel.ComponentResourceManager(typeof(FormMain));
+            System.ComponentModel.ComponentResourceManager c = new System.ComponentModel.ComponentResourceManager(typeof(TimingStep_calculate));
             foreach (Control i in Controls)
             {
                 c.ApplyResources(i, i.Name);
