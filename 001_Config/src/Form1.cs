@@ -118,7 +118,8 @@ namespace Config {
 
         private void Form1_Load(object sender, EventArgs e) {
             initPara();
-            spn.SelectedIndex = 0;
+            if (spn.Items.Count > 0)
+                spn.SelectedIndex = 0;
             // The folder path must be stored before the file name is built from it.
             str_xmlPath = xmlfn.Text;
             updateXmlFn();
@@ -126,10 +127,10 @@ namespace Config {
 
         private void initPara() {
             if (null == iXml) {
-                iXml = new MyXml(str_mapfn);
+                iXml = new MyXml(mapfn.Text);
             }
             else {
-                iXml.InitPara(str_mapfn);
+                iXml.InitPara(mapfn.Text);
             }
             updateSpn();
         }

@@ -75,7 +75,7 @@ namespace Config
                         ok++;
                 }
                 // Every file that doesn't report success counts as an error.
-                Console.Write("OK = " + ok.ToString() + ", ER = " + (arr_fn.Length - ok).ToString());
+                Console.WriteLine("OK = " + ok.ToString() + ", ER = " + (arr_fn.Length - ok).ToString());
                 Console.WriteLine("Press any key Exit");
                 // Only folder mode waits for a key before exiting.
                 Console.ReadKey();

@@ -1,0 +1,57 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A data folder of its own for each test: dir.csv in the working directory points
+/// MyUtil.getdatadir at it, and the shipped sample data is copied in.
+/// </summary>
+public class TestEnv : IDisposable
+{
+    public static readonly string Repo = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
+    public static readonly string Data = Path.Combine(Repo, "002_Config/data");
+    public readonly string Dir;
+    private readonly string oldCwd = Environment.CurrentDirectory;
+
+    public TestEnv()
+    {
+        Dir = Path.Combine(Path.GetTempPath(), "cfgtest-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Dir);
+        File.WriteAllText(Path.Combine(Dir, "dir.csv"), Dir + "\n");
+        File.Copy(Path.Combine(Data, "modelsList.data"), Path.Combine(Dir, "modelsList.data"));
+        Environment.CurrentDirectory = Dir;
+    }
+
+    /// <summary>
+    /// Runs a program of the solution as its own process, in this folder.
+    /// </summary>
+    public string Run(string project, string exe, string stdin, params string[] args)
+    {
+        string fn = Path.Combine(Repo, project, "bin", Path.GetFileName(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'))), "net48", exe);
+        ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + fn + "\" " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")))
+        {
+            WorkingDirectory = Dir,
+            UseShellExecute = false,
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+        };
+        psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+        using (Process p = Process.Start(psi))
+        {
+            p.StandardInput.Write(stdin);
+            p.StandardInput.Close();
+            string o = p.StandardOutput.ReadToEnd();
+            Assert.True(p.WaitForExit(60000));
+            return o;
+        }
+    }
+
+    public void Dispose()
+    {
+        Environment.CurrentDirectory = oldCwd;
+        try { Directory.Delete(Dir, true); } catch (IOException) { }
+    }
+}
