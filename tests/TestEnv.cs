@@ -26,6 +26,31 @@ public class TestEnv : IDisposable
     }
 
     /// <summary>
+    /// Saves a sign-in with these licensed jobs, as the sign-in server would.
+    /// </summary>
+    public void SignIn(ulong jobs)
+    {
+        Config.Parts p = new Config.Parts();
+        p.pname = "op";
+        p.sta = 0;
+        p.jobs = jobs;
+        Config.MyUtil.setPart(p);
+    }
+
+    /// <summary>
+    /// A FEIG reader (stand-in) with the given id, and a blank tag on it; returns the tag's file.
+    /// </summary>
+    public string Tag(string reader, string uid)
+    {
+        string d = Path.Combine(Dir, "readers", reader);
+        Directory.CreateDirectory(d);
+        Environment.SetEnvironmentVariable("FEIG_STUB_DIR", Path.Combine(Dir, "readers"));
+        string fn = Path.Combine(d, uid + ".tag");
+        File.WriteAllBytes(fn, new byte[1024]);
+        return fn;
+    }
+
+    /// <summary>
     /// Runs a program of the solution as its own process, in this folder.
     /// </summary>
     public string Run(string project, string exe, string stdin, params string[] args)
@@ -39,6 +64,7 @@ public class TestEnv : IDisposable
             RedirectStandardOutput = true,
         };
         psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+        psi.EnvironmentVariables["FEIG_STUB_DIR"] = Path.Combine(Dir, "readers");
         using (Process p = Process.Start(psi))
         {
             p.StandardInput.Write(stdin);
@@ -52,6 +78,7 @@ public class TestEnv : IDisposable
     public void Dispose()
     {
         Environment.CurrentDirectory = oldCwd;
+        Environment.SetEnvironmentVariable("FEIG_STUB_DIR", null);
         try { Directory.Delete(Dir, true); } catch (IOException) { }
     }
 }

@@ -22,12 +22,20 @@ namespace Config
         public static string getCpuInfo()
         {
             string cpuInfo = "";
-            ManagementClass cimobject = new ManagementClass("Win32_Processor");
-            ManagementObjectCollection moc = cimobject.GetInstances();
-            foreach (ManagementObject mo in moc)
+            try
             {
-                cpuInfo = mo.Properties["ProcessorId"].Value.ToString();
-                break;
+                ManagementClass cimobject = new ManagementClass("Win32_Processor");
+                ManagementObjectCollection moc = cimobject.GetInstances();
+                foreach (ManagementObject mo in moc)
+                {
+                    cpuInfo = mo.Properties["ProcessorId"].Value.ToString();
+                    break;
+                }
+            }
+            catch (Exception Err)
+            {
+                // no WMI (Mono): no processor id
+                System.Diagnostics.Debug.Write(Err.Message);
             }
             return cpuInfo;
         }

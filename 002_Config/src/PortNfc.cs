@@ -69,6 +69,7 @@ namespace Config
             this.iCmd = iCmd;
             this.bdebug = bdebug;
             this.dstr = dstr;
+            this.bReqFindDrv = bReqFindDrv;
             iNfc = new MyNFC(iCmd, dstr, bdebug, ipart);
             nfcb = new st_nfc(null);
             lnfc = new ArrayList();
