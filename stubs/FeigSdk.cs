@@ -67,7 +67,9 @@ namespace FEDM.Core
             public Dictionary<string, TH_Base> Inventory(bool all, int mode, int timeout)
             {
                 Dictionary<string, TH_Base> tags = new Dictionary<string, TH_Base>();
-                foreach (string fn in Directory.GetFiles(rm.checkDir(), "*.tag"))
+                string[] fns = Directory.GetFiles(rm.checkDir(), "*.tag");
+                Array.Sort(fns);
+                foreach (string fn in fns)
                 {
                     string idd = Path.GetFileNameWithoutExtension(fn).ToUpperInvariant();
                     tags[idd] = new TH_Base(rm, fn, idd);

@@ -106,36 +106,9 @@ namespace Config
         {
             if (!newTag())
                 return code;
-            // Records of area 1 are staged and written with an A4 frame, the luminaire records
-            // (0x21, 0x22) go to area 2 with an A5 frame.
-            int r = (int)enum_code_cmd.OK_WR_NTAG;
-            int area = -1;
-            int off = (int)configMap.HEADER_END_INDEX;
-            int len;
-            do
-            {
-                len = iCmd.findCmd(cfg, ref off, cfglen);
-                int next = len == 0 ? -1 : (cfg[off + 2] == 0x21 || cfg[off + 2] == 0x22) ? 1 : 0;
-                if (area >= 0 && next != area && !writeArea(area))
-                    r = (int)enum_code_cmd.ER_WR_NTAG;
-                area = next;
-                if (len > 0 && iPort.txCmd_ConfigureCmd(cfg, off, len, (byte)area) != 1)
-                    r = (int)enum_code_cmd.ER_WR_NTAG;
-                off += len;
-            } while (len > 0);
+            int r = iPort.txCfg(cfg, cfglen) ? (int)enum_code_cmd.OK_WR_NTAG : (int)enum_code_cmd.ER_WR_NTAG;
             Console.WriteLine(iPort.getUid() + " : " + (enum_code_cmd)r);
             return r == (int)enum_code_cmd.OK_WR_NTAG ? 0 : r;
-        }
-
-        /// <summary>
-        /// The A4 (area 1) or A5 (area 2) frame writes what is staged to the tag.
-        /// </summary>
-        private bool writeArea(int area)
-        {
-            byte[] end = new byte[8];
-            byte o, len;
-            iCmd.set_cmd((byte)(area == 0 ? enum_cmd1.CMD_NFC_RD_A4 : enum_cmd1.CMD_NFC_RD2_A5), (byte)enum_cmd2.NFC_USER_MEMORY_03, 0, null, end, out o, out len, nport);
-            return iPort.txCmd_ConfigureCmd(end, 0, len - 1, (byte)area) == 2;
         }
 
         /// <summary>

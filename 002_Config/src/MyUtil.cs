@@ -19,6 +19,7 @@ namespace Config
         private static string url = "http://leddrv.example//weba//txdata.html";
         private static string uploadUrl = "http://leddrv.example//weba//upload.html";
         private static ArrayList llog = new ArrayList();
+        public static bool flag_connectSuccess = false;
         public static string getCpuInfo()
         {
             string cpuInfo = "";
@@ -181,6 +182,7 @@ namespace Config
             string pjson = MyJson.ObjectToJson(ir);
             string iurl = url+ "? tk=\"" + tk + "\"";
             string rets = HttpRequestHelper.HttpPostRequest(iurl, pjson);
+            flag_connectSuccess = rets != string.Empty;
             if (rets != string.Empty)
             {
                 iret = (ICSRet)MyJson.JsonToObject(rets, iret);

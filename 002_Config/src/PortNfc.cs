@@ -1,9 +1,12 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Diagnostics;
 using System.Resources;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 
 namespace Config
@@ -73,6 +76,12 @@ namespace Config
             iNfc = new MyNFC(iCmd, dstr, bdebug, ipart);
             nfcb = new st_nfc(null);
             lnfc = new ArrayList();
+        }
+
+        public PortNfc(MyCmd iCmd, System.Resources.ResourceManager MfRs, Parts ipart, bool bdebug, string dstr, bool bReqFindDrv, bool bAutoSet)
+            : this(iCmd, MfRs, ipart, bdebug, dstr, bReqFindDrv)
+        {
+            this.bAutoSet = bAutoSet;
         }
 
         public bool StartScan(int n, string dstr)
@@ -1143,6 +1152,108 @@ namespace Config
             }
             return ver;
         }
+        /// <summary>
+        /// Feeds the records of a .cfg (from byte 8) to the tags in lnfc: the records of area 1 are
+        /// staged and written by an A4 frame, the luminaire records (0x21, 0x22) go to area 2 and
+        /// are written by an A5 frame.
+        /// </summary>
+        public bool txCfg(byte[] cfg, int cfglen)
+        {
+            bool ok = true;
+            byte area0 = Readarea;
+            int area = -1;
+            int off = (int)configMap.HEADER_END_INDEX;
+            int len;
+            do
+            {
+                len = iCmd.findCmd(cfg, ref off, cfglen);
+                int next = len == 0 ? -1 : (cfg[off + 2] == 0x21 || cfg[off + 2] == 0x22) ? 1 : 0;
+                if (area >= 0 && next != area)
+                {
+                    byte[] end = new byte[8];
+                    byte o, elen;
+                    iCmd.set_cmd((byte)(area == 0 ? enum_cmd1.CMD_NFC_RD_A4 : enum_cmd1.CMD_NFC_RD2_A5), (byte)enum_cmd2.NFC_USER_MEMORY_03, 0, null, end, out o, out elen, portNo);
+                    ok &= txCmd_ConfigureCmd(end, 0, elen - 1, (byte)area) == 2;
+                }
+                area = next;
+                if (len > 0)
+                    ok &= txCmd_ConfigureCmd(cfg, off, len, (byte)area) == 1;
+                off += len;
+            } while (len > 0);
+            Readarea = area0;
+            return ok;
+        }
+
+        private ArrayList lfailed = new ArrayList();
+
+        /// <summary>
+        /// The tags in the field: [0, i] UID, [1, i] "Ready" when the driver's model (its A3 01
+        /// record) is mid, or any model with differentModel, ER_Differentmodel for another model.
+        /// A blank tag is "Ready" with the NFC_FIRST_SET licence, else "UnReady"; those come last.
+        /// </summary>
+        public string[,] Batch_Inventory(uint mid, bool differentModel)
+        {
+            lnfc.Clear();
+            read();
+            ArrayList tags = new ArrayList(lnfc);
+            List<string[]> l = new List<string[]>();
+            byte[] rx = new byte[288];
+            foreach (st_nfc nfc in tags)
+            {
+                lnfc.Clear();
+                lnfc.Add(nfc);
+                int len = getCmd(rx, 0xa3, 0x01);
+                string s = len > 7 ? (differentModel || iCmd.getDrvXh(rx, 0, len) == mid ? "Ready" : enum_code_cmd.ER_Differentmodel.ToString())
+                    : ipart.check_jobs((ulong)enum_jobs.NFC_FIRST_SET) ? "Ready" : "UnReady";
+                l.Add(new string[] { string.Format("{0:X16}", nfc.uid64), s });
+            }
+            lnfc = tags;
+            l = l.OrderBy(x => x[1] == "UnReady").ToList();
+            string[,] r = new string[2, l.Count];
+            for (int i = 0; i < l.Count; i++)
+            {
+                r[0, i] = l[i][0];
+                r[1, i] = l[i][1];
+            }
+            return r;
+        }
+
+        /// <summary>
+        /// Writes the .cfg to each tag in the field in turn (mode 0), or to those that failed the
+        /// last time (mode 1): [0, i] UID, [1, i] "Success" or ER_WR_NTAG.
+        /// </summary>
+        public Task<string[,]> Batch_InventoryAndConfigure_await(byte[] cfgBuf, int mode, IProgress<ProgressReport> progress)
+        {
+            return Task.Run(() =>
+            {
+                lnfc.Clear();
+                read();
+                ArrayList tags = new ArrayList();
+                foreach (st_nfc nfc in lnfc)
+                {
+                    if (mode == 0 || lfailed.Contains(nfc.uid64))
+                        tags.Add(nfc);
+                }
+                lfailed.Clear();
+                string[,] r = new string[2, tags.Count];
+                for (int i = 0; i < tags.Count; i++)
+                {
+                    st_nfc nfc = (st_nfc)tags[i];
+                    lnfc.Clear();
+                    lnfc.Add(nfc);
+                    bool ok = txCfg(cfgBuf, cfgBuf.Length);
+                    if (!ok)
+                        lfailed.Add(nfc.uid64);
+                    r[0, i] = string.Format("{0:X16}", nfc.uid64);
+                    r[1, i] = ok ? "Success" : enum_code_cmd.ER_WR_NTAG.ToString();
+                    if (progress != null)
+                        progress.Report(new ProgressReport { Percentage = (i + 1) * 100.0 / tags.Count });
+                }
+                lnfc = tags;
+                return r;
+            });
+        }
+
         internal int getNfcPwm(byte[] buf, int offset, byte[] rxbuf)
         {
             int ver = 0;

@@ -186,7 +186,7 @@ namespace Config
         {
             bool bret = false;
             PortNfc pNfc;
-            List<string> lports = iFeig.getLdev((uint)0);
+            List<string> lports = iFeig.getLdev(0);
 
 
             for (int i = 0; i < lports.Count; i++)
