@@ -44,7 +44,7 @@ namespace Config
 
         private void button_Login_Click(object sender, EventArgs e)
         {
-            if (name == "" || password == "")
+            if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(password))
             {
                 return;
             }
@@ -54,7 +54,7 @@ namespace Config
             if (login.check_state(2))
             {
                 login = MyUtil.getPart();
-                if (!(login.check_jobs(1UL << 57) || login.check_jobs(1UL << 58)) && login.pname.Equals(ipart.pname))
+                if (!(login.check_jobs(1UL << 57) || login.check_jobs(1UL << 58)) && ipart.pname.Equals(login.pname))
                 {
                     copy(login);
                 }
@@ -94,7 +94,7 @@ namespace Config
 
         private void onIpasswordOnchanged(object sender, EventArgs e)
         {
-            if (!pw.Equals(ipassword))
+            if (!pw.Equals(ipassword.Text))
             {
                 password = MyUtil.getMD5(ipassword.Text);
             }

@@ -16,8 +16,10 @@ namespace Config
     public class MyUtil
     {
         private static string datadir=Environment.GetFolderPath(Environment.SpecialFolder.Personal)+"\\LED Driver Configurer Tool\\";
-        private static string url = "http://leddrv.example//weba//txdata.html";
-        private static string uploadUrl = "http://leddrv.example//weba//upload.html";
+        // The server: the setting LEDDRV_SERVER (for example http://127.0.0.1:8080) or the maker's.
+        private static string server { get { return Environment.GetEnvironmentVariable("LEDDRV_SERVER") ?? "http://leddrv.example"; } }
+        private static string url { get { return server + "//weba//txdata.html"; } }
+        private static string uploadUrl { get { return server + "//weba//upload.html"; } }
         private static ArrayList llog = new ArrayList();
         public static bool flag_connectSuccess = false;
         public static string getCpuInfo()
@@ -198,6 +200,7 @@ namespace Config
                             lmod.Add(x);
                         }
                         cnt = lmodds.Count;
+                        setclmod(new ArrayList(lmodds));
                     }
             }
             return cnt;
@@ -404,7 +407,7 @@ namespace Config
                         totalDownloadedByte = osize + totalDownloadedByte;
                     }
                     else break;
-                    pVal = (int)totalDownloadedByte * 100 / totalBytes;
+                    pVal = (int)(totalDownloadedByte * 100 / totalBytes);
                 } while (totalDownloadedByte < totalBytes);
 
                 fileStream.Close();
