@@ -100,7 +100,8 @@ namespace Config
             GetLocationData();
             Update_Location();
             // This raises SelectedIndexChanged, which fills the four text boxes from row 0.
-            cb_location.SelectedIndex = 0;
+            if (cb_location.Items.Count > 0)
+                cb_location.SelectedIndex = 0;
         }
 
         private void TimingStep_calculate_FormClosed(object sender, FormClosedEventArgs e)
@@ -346,7 +347,7 @@ namespace Config
             // The UI culture is chosen from the button text, and ApplyResource then reads it.
             if (bt_language.Text == "English") { Thread.CurrentThread.CurrentUICulture = CultureInfo.GetCultureInfo("zh-Hans"); }
             else if (bt_language.Text == "Spanish") { Thread.CurrentThread.CurrentUICulture = CultureInfo.GetCultureInfo("es-US"); }
-            else if (bt_language.Text == "中文") { Thread.CurrentThread.CurrentUICulture = CultureInfo.GetCultureInfo("es_ES"); }
+            else if (bt_language.Text == "中文") { Thread.CurrentThread.CurrentUICulture = CultureInfo.GetCultureInfo("es-ES"); }
             else { Thread.CurrentThread.CurrentUICulture = CultureInfo.GetCultureInfo("es-US"); }
         }
         //多國轉換切換
@@ -382,7 +383,7 @@ namespace Config
                 // range falls back to 0.
                 cb_location.SelectedIndex = Location_index;
             }
-            catch { cb_location.SelectedIndex = 0; }
+            catch { if (cb_location.Items.Count > 0) cb_location.SelectedIndex = 0; }
             
 
         }

@@ -1,11 +1,12 @@
 using System;
+using System.Resources;
 using System.Windows.Forms;
 
 namespace Config
 {
     /// <summary>
     /// Does the host window's part for the library's dialogs, opening them in turn: the software
-    /// update check, the sign-in, and the configuration form.
+    /// update check, the sign-in, the configuration form and the timing schedule.
     /// </summary>
     static class Program
     {
@@ -22,6 +23,20 @@ namespace Config
                 return;
             Console.WriteLine(ipart.pname + " signed in, jobs " + ipart.jobs);
             new FormCfg().ShowDialog();
+            DateTime[] times = new DateTime[7];
+            decimal[] outs = new decimal[7];
+            for (int i = 0; i < 7; i++)
+            {
+                times[i] = DateTime.Today.AddHours(17 + 2 * i);
+                outs[i] = 100 - 10 * i;
+            }
+            TimingStep_calculate ts = new TimingStep_calculate(times, outs, "English", new ResourceManager(typeof(Program)));
+            ts.handler = (t, o) =>
+            {
+                for (int i = 0; i < 7; i++)
+                    Console.WriteLine("T" + (i + 1) + " " + t[i].ToString("HH:mm") + " " + o[i] + "%");
+            };
+            ts.ShowDialog();
         }
     }
 }
