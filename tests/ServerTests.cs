@@ -78,12 +78,13 @@ public class ServerTests
             }
             // no server: the saved sign-in stands in only for its own name
             env.SignIn(1UL << 56);
-            Parts p = new Parts();
-            p.init("x", MyUtil.getMD5("y"), "");
-            Assert.True(MyUtil.slogin(p).check_state((uint)ParseStatus.NET_ERR));
             Parts op = new Parts();
             Assert.Equal(DialogResult.OK, SignIn(op, "op", "pw"));
             Assert.Equal(1UL << 56, op.jobs);
+            Parts p = new Parts();
+            bool[] told = TestEnv.AnswerOk();
+            Assert.Equal(DialogResult.None, SignIn(p, "x", "y"));
+            Assert.True(told[0] && p.check_state((uint)ParseStatus.NET_ERR));
         }
     }
 

@@ -75,6 +75,36 @@ public class TestEnv : IDisposable
         }
     }
 
+    /// <summary>
+    /// Answers the next message box with OK, as a user would; the flag tells it was there.
+    /// </summary>
+    private static System.Windows.Forms.Timer answering;
+
+    public static bool[] AnswerOk()
+    {
+        bool[] answered = { false };
+        if (answering != null)
+            answering.Stop();
+        System.Windows.Forms.Timer t = answering = new System.Windows.Forms.Timer { Interval = 200 };
+        t.Tick += (s, e) =>
+        {
+            bool open = false;
+            foreach (System.Windows.Forms.Form f in new System.Collections.ArrayList(System.Windows.Forms.Application.OpenForms))
+            {
+                if (f.GetType().Name == "MessageBoxForm")
+                {
+                    open = answered[0] = true;
+                    f.DialogResult = System.Windows.Forms.DialogResult.OK;
+                }
+            }
+            // the box's loop ends on the next message: stop once it is gone
+            if (answered[0] && !open)
+                t.Stop();
+        };
+        t.Start();
+        return answered;
+    }
+
     public void Dispose()
     {
         Environment.CurrentDirectory = oldCwd;

@@ -20,29 +20,6 @@ public class TimingTests
         typeof(TimingStep_calculate).GetMethod(name, bf).Invoke(f, new object[] { f, EventArgs.Empty });
     }
 
-    /// <summary>
-    /// Answers the next message box with OK, as a user would; the flag tells it was there.
-    /// </summary>
-    private static bool[] AnswerOk()
-    {
-        bool[] answered = { false };
-        Timer t = new Timer { Interval = 200 };
-        t.Tick += (s, e) =>
-        {
-            foreach (Form f in new System.Collections.ArrayList(Application.OpenForms))
-            {
-                if (f.GetType().Name == "MessageBoxForm")
-                {
-                    t.Stop();
-                    answered[0] = true;
-                    f.DialogResult = DialogResult.OK;
-                }
-            }
-        };
-        t.Start();
-        return answered;
-    }
-
     private static TimingStep_calculate Open(DateTime[] times, decimal[] outs)
     {
         for (int i = 0; i < 7; i++)
@@ -84,7 +61,7 @@ public class TimingTests
 
             DateTime[] got = null;
             f.handler = (t, o) => got = t;
-            AnswerOk();
+            TestEnv.AnswerOk();
             Click(f, "bt_schedule_ok_Click");
             Assert.Same(times, got);
             Assert.Equal(f.Schedule2_T1.Value, times[0]);
@@ -98,7 +75,7 @@ public class TimingTests
     {
         using (TestEnv env = new TestEnv())
         {
-            bool[] answered = AnswerOk();
+            bool[] answered = TestEnv.AnswerOk();
             TimingStep_calculate f = Open(new DateTime[7], new decimal[7]);
             Assert.True(answered[0]);
             Assert.Empty(Get<ComboBox>(f, "cb_location").Items);
