@@ -26,7 +26,6 @@ namespace Config
         public List<MyPlm> lplm = new List<MyPlm>();
         private ArrayList lmod = new ArrayList();
         private MyCmd iCmd = new MyCmd(false);
-        private string spn;
         private string outpath;
         private uint uiVer;
         private uint drvVer;
@@ -46,7 +45,6 @@ namespace Config
 
         public void InitPara(string spn, string outpath, uint uiVer, uint drvVer, string mapfn)
         {
-            this.spn = spn;
             this.outpath = outpath;
             this.uiVer = uiVer;
             this.drvVer = drvVer;
