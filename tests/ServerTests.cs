@@ -30,7 +30,7 @@ public class Server : IDisposable
         int port = ((IPEndPoint)l.LocalEndpoint).Port;
         l.Stop();
         Url = "http://127.0.0.1:" + port;
-        string exe = Path.Combine(TestEnv.Repo, "stubs/ServerStub/bin", Path.GetFileName(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'))), "net48/ServerStub.exe");
+        string exe = TestEnv.Bin("stubs/ServerStub", "ServerStub.exe");
         p = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port + " \"" + Dir + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
         p.StandardOutput.ReadLine();
         Environment.SetEnvironmentVariable("LEDDRV_SERVER", Url);

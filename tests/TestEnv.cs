@@ -51,11 +51,19 @@ public class TestEnv : IDisposable
     }
 
     /// <summary>
+    /// A program of the solution as built beside the tests.
+    /// </summary>
+    public static string Bin(string project, string exe)
+    {
+        return Path.Combine(Repo, project, "bin", Path.GetFileName(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'))), "net48", exe);
+    }
+
+    /// <summary>
     /// Runs a program of the solution as its own process, in this folder.
     /// </summary>
     public string Run(string project, string exe, string stdin, params string[] args)
     {
-        string fn = Path.Combine(Repo, project, "bin", Path.GetFileName(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'))), "net48", exe);
+        string fn = Bin(project, exe);
         ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + fn + "\" " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")))
         {
             WorkingDirectory = Dir,

@@ -27,8 +27,7 @@ public class TimingTests
             times[i] = DateTime.Today.AddHours(17 + 2 * i);
             outs[i] = 100 - 10 * i;
         }
-        ResourceManager rm = new ResourceManager("Config.Program", Assembly.LoadFrom(Path.Combine(TestEnv.Repo, "examples/LibraryExample/bin",
-            Path.GetFileName(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'))), "net48/LibraryExample.exe")));
+        ResourceManager rm = new ResourceManager("Config.Program", Assembly.LoadFrom(TestEnv.Bin("examples/LibraryExample", "LibraryExample.exe")));
         TimingStep_calculate f = new TimingStep_calculate(times, outs, "English", rm);
         f.Show();
         return f;
