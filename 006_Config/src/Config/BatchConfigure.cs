@@ -93,6 +93,7 @@ namespace Config
         public BatchConfigure()
         {
             InitializeComponent();
+            ipart = MyUtil.getPart();
 
             iCmd = new MyCmd(false);
             iFeig = new MyFeig(iCmd, MyStr.nfcIn, MyStr.nfcOut, false);
