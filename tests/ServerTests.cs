@@ -111,6 +111,19 @@ public class ServerTests
     }
 
     [Fact]
+    public void UploadedLogIsKeptByTheServer()
+    {
+        using (TestEnv env = new TestEnv())
+        using (Server srv = new Server())
+        {
+            MyUtil.addllog("driver U6 configured");
+            MyUtil.uploadfile("ilog.data");
+            string[] kept = Directory.GetFiles(Path.Combine(srv.Dir, "uploads"));
+            Assert.Equal(File.ReadAllText(Path.Combine(env.Dir, "ilog.data")), File.ReadAllText(Assert.Single(kept)));
+        }
+    }
+
+    [Fact]
     public void UpdateIsDownloadedCheckedAndUnpacked()
     {
         using (TestEnv env = new TestEnv())

@@ -1,8 +1,9 @@
 // Stand-in for the maker's sign-in, model list and software update server, which can't be had
 // here: a small HTTP server on 127.0.0.1 answering the library's requests from the data files in
 // its folder: accounts.csv (name,MD5 of the password), models.json (JSON array of Models),
-// sw.csv (smid,ver,file) and files/ (the downloads). It never grants a job bit the client did not
-// send. Start: ServerStub.exe port datadir
+// sw.csv (smid,ver,file) and files/ (the downloads). It keeps what comes: each upload as a new file
+// in uploads/, the data of each log upload appended to logs.data. It never grants a job bit the
+// client did not send. Start: ServerStub.exe port datadir
 using System;
 using System.IO;
 using System.Linq;
@@ -53,6 +54,13 @@ namespace Config
                 }
                 body = File.ReadAllBytes(fn);
             }
+            else if (c.Request.Url.AbsolutePath.EndsWith("upload.html"))
+            {
+                Directory.CreateDirectory(Path.Combine(dir, "uploads"));
+                using (FileStream fs = File.Create(Path.Combine(dir, "uploads", DateTime.Now.Ticks + ".data")))
+                    c.Request.InputStream.CopyTo(fs);
+                body = Encoding.UTF8.GetBytes(MyJson.ObjectToJson(new ICSRet()));
+            }
             else
             {
                 string req = new StreamReader(c.Request.InputStream, Encoding.UTF8).ReadToEnd();
@@ -87,6 +95,8 @@ namespace Config
                 }
                 return null;
             }
+            if (ir.type == (int)ReqType.LOG_UPLOAD)
+                File.AppendAllText(Path.Combine(dir, "logs.data"), ir.data + Environment.NewLine);
             if (ir.type != 0)
                 return null;
             // sign-in: a Parts with tag 4
