@@ -89,6 +89,21 @@ public class ServerTests
     }
 
     [Fact]
+    public void LoginLanguageButtonShowsTheSpanishTexts()
+    {
+        using (new TestEnv())
+        {
+            Login l = new Login("win_en_US", new Parts(), false);
+            Type t = typeof(Login);
+            BindingFlags bf = BindingFlags.NonPublic | BindingFlags.Instance;
+            t.GetMethod("Login_Load", bf).Invoke(l, new object[] { null, EventArgs.Empty });
+            t.GetMethod("bt_lang_Click", bf).Invoke(l, new object[] { null, EventArgs.Empty });
+            Assert.Equal("Contraseña", ((Label)t.GetField("label_mm", bf).GetValue(l)).Text);
+            Assert.Equal("中文", ((Button)t.GetField("bt_lang", bf).GetValue(l)).Text);
+        }
+    }
+
+    [Fact]
     public void ModelListIsKeptAndAskedForOnlyWhenChanged()
     {
         using (TestEnv env = new TestEnv())
