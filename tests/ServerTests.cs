@@ -47,15 +47,28 @@ public class Server : IDisposable
 
 public class ServerTests
 {
+    private const BindingFlags bf = BindingFlags.NonPublic | BindingFlags.Instance;
+
+    /// <summary>
+    /// Runs one of the Login dialog's event handlers, as its window would.
+    /// </summary>
+    private static void Raise(Login l, string handler)
+    {
+        typeof(Login).GetMethod(handler, bf).Invoke(l, new object[] { null, EventArgs.Empty });
+    }
+
+    private static T Field<T>(Login l, string name)
+    {
+        return (T)typeof(Login).GetField(name, bf).GetValue(l);
+    }
+
     private static DialogResult SignIn(Parts ipart, string name, string password)
     {
         Login l = new Login("win_en_US", ipart, false);
-        Type t = typeof(Login);
-        BindingFlags bf = BindingFlags.NonPublic | BindingFlags.Instance;
-        t.GetMethod("Login_Load", bf).Invoke(l, new object[] { null, EventArgs.Empty });
-        ((TextBox)t.GetField("iname", bf).GetValue(l)).Text = name;
-        ((TextBox)t.GetField("ipassword", bf).GetValue(l)).Text = password;
-        t.GetMethod("button_Login_Click", bf).Invoke(l, new object[] { null, EventArgs.Empty });
+        Raise(l, "Login_Load");
+        Field<TextBox>(l, "iname").Text = name;
+        Field<TextBox>(l, "ipassword").Text = password;
+        Raise(l, "button_Login_Click");
         return l.DialogResult;
     }
 
@@ -94,12 +107,10 @@ public class ServerTests
         using (new TestEnv())
         {
             Login l = new Login("win_en_US", new Parts(), false);
-            Type t = typeof(Login);
-            BindingFlags bf = BindingFlags.NonPublic | BindingFlags.Instance;
-            t.GetMethod("Login_Load", bf).Invoke(l, new object[] { null, EventArgs.Empty });
-            t.GetMethod("bt_lang_Click", bf).Invoke(l, new object[] { null, EventArgs.Empty });
-            Assert.Equal("Contraseña", ((Label)t.GetField("label_mm", bf).GetValue(l)).Text);
-            Assert.Equal("中文", ((Button)t.GetField("bt_lang", bf).GetValue(l)).Text);
+            Raise(l, "Login_Load");
+            Raise(l, "bt_lang_Click");
+            Assert.Equal("Contraseña", Field<Label>(l, "label_mm").Text);
+            Assert.Equal("中文", Field<Button>(l, "bt_lang").Text);
         }
     }
 
@@ -156,7 +167,7 @@ public class ServerTests
 
             env.SignIn(0);
             FormUpdate fu = new FormUpdate();
-            typeof(FormUpdate).GetField("isw", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(fu, sw);
+            typeof(FormUpdate).GetField("isw", bf).SetValue(fu, sw);
             fu.dlTask();
             Assert.True(fu.bexit);
             Assert.Equal("setup", File.ReadAllText(Path.Combine(env.Dir, sw.md5, "setup.exe")));
