@@ -146,6 +146,8 @@ public class ServerTests
             MyUtil.uploadfile("ilog.data");
             string[] kept = Directory.GetFiles(Path.Combine(srv.Dir, "uploads"));
             Assert.Equal(File.ReadAllText(Path.Combine(env.Dir, "ilog.data")), File.ReadAllText(Assert.Single(kept)));
+            Assert.True(MyUtil.txLogs(0));
+            Assert.Contains("driver U6 configured", File.ReadAllText(Path.Combine(srv.Dir, "logs.data")));
         }
     }
 

@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using System.Text;
 
@@ -8,9 +11,15 @@ namespace Config
 {
     public class MyJson
     {
+        /// <summary>
+        /// The items of an untyped list (the log list) are written as their own types, as plain records.
+        /// </summary>
         public static string ObjectToJson(object obj)
         {
-            DataContractJsonSerializer js = new DataContractJsonSerializer(obj.GetType());
+            DataContractJsonSerializerSettings st = new DataContractJsonSerializerSettings { EmitTypeInformation = EmitTypeInformation.Never };
+            if (obj is ArrayList)
+                st.KnownTypes = ((ArrayList)obj).ToArray().Select(x => x.GetType()).Distinct();
+            DataContractJsonSerializer js = new DataContractJsonSerializer(obj.GetType(), st);
             using (MemoryStream ms = new MemoryStream())
             {
                 js.WriteObject(ms, obj);

@@ -562,11 +562,11 @@ namespace Config
         public static void addllog(string msg)
         {
             if (ilog == null)
-                ilog = new MyLog(msg);
+                llog.Add(ilog = new MyLog(msg));
             else
             {
                 if (!ilog.isInfo(msg))
-                    ilog = new MyLog(msg);
+                    llog.Add(ilog = new MyLog(msg));
             }
             log2file(ilog);
         }
