@@ -16,13 +16,18 @@ namespace Config
             Application.EnableVisualStyles();
             FormUpdate fu = new FormUpdate();
             fu.ShowDialog();
+            fu.Dispose();
             if (fu.bexit)
                 return;
             Parts ipart = new Parts();
-            if (new Login("win_en_US", ipart, false).ShowDialog() != DialogResult.OK)
-                return;
+            using (Login login = new Login("win_en_US", ipart, false))
+            {
+                if (login.ShowDialog() != DialogResult.OK)
+                    return;
+            }
             Console.WriteLine(ipart.pname + " signed in, jobs " + ipart.jobs);
-            new FormCfg().ShowDialog();
+            using (FormCfg cfg = new FormCfg())
+                cfg.ShowDialog();
             DateTime[] times = new DateTime[7];
             decimal[] outs = new decimal[7];
             for (int i = 0; i < 7; i++)
@@ -37,6 +42,7 @@ namespace Config
                     Console.WriteLine("T" + (i + 1) + " " + t[i].ToString("HH:mm") + " " + o[i] + "%");
             };
             ts.ShowDialog();
+            ts.Dispose();
         }
     }
 }
