@@ -50,6 +50,19 @@ public class BatchTests
             Assert.Equal(new[] { "E004000000000001", "Ready", "E004000000000002", "ER_Differentmodel", "E004000000000003", "UnReady" }, new[] { r[0, 0], r[1, 0], r[0, 1], r[1, 1], r[0, 2], r[1, 2] });
             r = p.Batch_Inventory(0x1201, true);
             Assert.Equal("Ready", r[1, 1]);
+            // a finished (A3 17, done) frame in auto-set mode is taken by every tag in the field in turn
+            byte[] f = new byte[16];
+            byte o, len;
+            new MyCmd(false).set_cmd(0xa3, 0x17, 1, new byte[] { 1 }, f, out o, out len, 0);
+            Assert.Equal(3, p.txCmd_ConfigureCmd(f, 0, len - 1, 0));
+            // tags that left the field are no longer listed
+            foreach (string t in Directory.GetFiles(Path.Combine(env.Dir, "readers", "5")))
+                File.Delete(t);
+            Assert.Empty(p.Batch_Inventory(0x1201, false));
+            // a command without reply fails on the retry-th tick
+            p.initCmdTimeout(0xa2, 2);
+            Assert.False(p.checkCmdTimeout());
+            Assert.True(p.checkCmdTimeout());
             p.CloseObj();
         }
     }

@@ -89,6 +89,12 @@ public class Xml2CfgTests
                 n++;
             }
             Assert.True(n > 40);
+            // a model the list lacks still decodes the later records; a missing cfg gives no log
+            File.WriteAllText(Path.Combine(env.Dir, "modelsList.data"), "");
+            Assert.True(new MyXmlLog(Path.Combine(env.Dir, "D1234.cfg"), env.Dir + "/", 1, "A", "C", new System.Collections.ArrayList { "E0040000AABBCCDD" }).GenerateXmlLog());
+            back.Load(Path.Combine(env.Dir, "LOG-A-C.xml"));
+            Assert.Equal(src.SelectSingleNode("//Timer").InnerText, back.SelectSingleNode("//Timer").InnerText);
+            Assert.False(new MyXmlLog(Path.Combine(env.Dir, "none.cfg"), env.Dir + "/", 1, "A", "D", new System.Collections.ArrayList { "E0040000AABBCCDD" }).GenerateXmlLog());
         }
     }
 

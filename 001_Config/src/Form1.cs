@@ -173,6 +173,7 @@ namespace Config {
                 str_xmlPath = userFolder.SelectedPath;
                 xmlfn.Text = str_xmlPath;
             }
+            userFolder.Dispose();
         }
 
         private void openMap_Click(object sender, EventArgs e) {
@@ -187,6 +188,7 @@ namespace Config {
             if (openFileDialog1.ShowDialog() == DialogResult.OK) {
                 mapfn.Text = openFileDialog1.FileName;
             }
+            openFileDialog1.Dispose();
         }
 
         private void bt_outPath_Click(object sender, EventArgs e) {
@@ -198,6 +200,7 @@ namespace Config {
             {
                 outPath.Text = userFolder.SelectedPath;
             }
+            userFolder.Dispose();
         }
 
 

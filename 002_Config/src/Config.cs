@@ -22,10 +22,16 @@ namespace Config
             IPAddress IP = IPAddress.Parse(host);
             Socket senderSock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             SocketConnection socketConn = new SocketConnection(senderSock);
-            socketConn.Connect(IP, port);
-            socketConn.Send(sendStr);
-            Thread.Sleep(100);
-            socketConn.Dispose();
+            try
+            {
+                socketConn.Connect(IP, port);
+                socketConn.Send(sendStr);
+                Thread.Sleep(100);
+            }
+            finally
+            {
+                socketConn.Dispose();
+            }
         }
     }
 
@@ -86,20 +92,24 @@ namespace Config
         public int ParseMsg(ref int[] para)
         {
             int cmd = 0;
-            if (lrx.Count > 0)
+            // The listener thread adds to lrx, so both sides take its lock.
+            lock (lrx)
             {
-                string str = lrx[0];
-                try
+                if (lrx.Count > 0)
                 {
-                    cmd = parseCmd(str, ref para);
-                    lrx.RemoveAt(0);
+                    string str = lrx[0];
+                    try
+                    {
+                        cmd = parseCmd(str, ref para);
+                        lrx.RemoveAt(0);
 
-                }
-                catch (Exception)
-                {
-                    // A message that throws (bad number, too few fields, para too short) is still
-                    // dropped so it cannot block every later message.
-                    lrx.RemoveAt(0);
+                    }
+                    catch (Exception)
+                    {
+                        // A message that throws (bad number, too few fields, para too short) is
+                        // still dropped so it cannot block every later message.
+                        lrx.RemoveAt(0);
+                    }
                 }
             }
             return cmd;
@@ -162,7 +172,10 @@ namespace Config
                     // field.
                     string str=Encoding.UTF8.GetString(socketConn.msgBuffer);
                     str = str.Replace("\0", "");
-                    lrx.Add(str);
+                    // One message per connection: the accepted socket is done with.
+                    socket.Close();
+                    lock (lrx)
+                        lrx.Add(str);
                 }
             }
             catch (SocketException se)

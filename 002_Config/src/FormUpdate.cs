@@ -55,21 +55,27 @@ namespace Config
             this.Text = MfRs.GetString("new_ui_3");
         }
 
-        private void ExcuteCommand(String cmd)
+        /// <summary>
+        /// Starts the installer; false when it could not be started. Its output is not read here,
+        /// so it is not redirected either (a full pipe would stop it).
+        /// </summary>
+        private bool ExcuteCommand(String cmd)
         {
             try
             {
                 Process p = new Process();
-                p.StartInfo.FileName = cmd;
+                // A full path: Mono starts no relative one without the shell.
+                p.StartInfo.FileName = System.IO.Path.GetFullPath(cmd);
                 p.StartInfo.UseShellExecute = false;
                 p.StartInfo.RedirectStandardInput = true;
-                p.StartInfo.RedirectStandardOutput = true;
-                p.StartInfo.RedirectStandardError = true;
-                p.Start();
+                p.StartInfo.RedirectStandardOutput = false;
+                p.StartInfo.RedirectStandardError = false;
+                return p.Start();
             }
             catch (Exception e)
             {
                 Debug.Write(e.Message);
+                return false;
             }
         }
 
@@ -129,15 +135,13 @@ namespace Config
                 {
                     if (ws.EndsWith(".exe"))
                     {
-                        ExcuteCommand(isw.md5+ ".exe");
-                        bexit = true;
+                        bexit = ExcuteCommand(isw.md5+ ".exe");
                     }
                     else if (ws.EndsWith(".zip"))
                     {
                         if (ZipHelper.UnZip(ws, isw.md5))
                         {
-                            ExcuteCommand(isw.md5 + "/setup.exe");
-                            bexit = true;
+                            bexit = ExcuteCommand(isw.md5 + "/setup.exe");
                         }
                     }
                 }

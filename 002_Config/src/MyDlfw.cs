@@ -248,7 +248,7 @@ namespace Config
                 int minLen;
                 // Start of the reply payload: 80-64 = 16 for driver mode, 0 when rx is not longer
                 // than tx. A read of that many bytes or fewer is treated as no reply.
-                minLen = (rxLen) > (txLen) ? (rxLen - 16) : 0;
+                minLen = (rxLen) > (txLen) ? (rxLen - txLen) : 0;
                 toTemp = timeout / 10;
                 if ((timeout % 10) > 0)
                 {
@@ -623,13 +623,18 @@ namespace Config
                         }
                         else if (ndlfw == DlfwType.DLFW_READER)
                         {
-                            // In reader mode, only the STM103 ID advances. Any other ID leaves the
-                            // state unchanged, so the same step repeats on the next call.
+                            // In reader mode, only the STM103 ID advances. Any other ID is not a
+                            // reader this image is for, and the download stops at once.
                             if (m_deviceId == STM103_UID)
                             {
                                 m_StartAddr = 0x08004000;   /* Stm chips */
                                 m_EndAddr = m_StartAddr;
                                 dlfwSta = DlfwSta.STA_SYNC_PACKNO2;
+                            }
+                            else
+                            {
+                                dlfwSta = DlfwSta.STA_ERROR;
+                                return false;
                             }
                         }
                     }
@@ -745,10 +750,11 @@ namespace Config
                             m_EndAddr += m_wlen;
                             dlfwSta = DlfwSta.STA_TX_NEXT_APROM;
                         }
-                        else
+                        else if (dlfwSta != DlfwSta.STA_ERROR)
                         {
                             // A failed packet switches to the resend command instead of resending
-                            // the data, so the packet index is not advanced twice.
+                            // the data, so the packet index is not advanced twice. Once mayTry
+                            // has given up, the error state stays.
                             dlfwSta = DlfwSta.STA_TX_LAST_APROM;
                         }
                     }
@@ -764,7 +770,7 @@ namespace Config
                         m_EndAddr += m_wlen;
                         dlfwSta = DlfwSta.STA_TX_NEXT_APROM;
                     }
-                    else
+                    else if (dlfwSta != DlfwSta.STA_ERROR)
                     {
                         dlfwSta = DlfwSta.STA_TX_LAST_APROM;
                     }

@@ -225,9 +225,12 @@ namespace Config
                 {
                     listTagHandler = iTagList.Values;
                 }
+                else
+                {
+                    // No tag in the field: the previous inventory's tags are gone too.
+                    listTagHandler = null;
+                }
 
-                // With no tags found the previous inventory's handlers remain, so an empty scan
-                // can still report old tags here.
                 if (listTagHandler == null) return cnt;
                 foreach (FEDM.Core.TagHandler.TH_Base v in listTagHandler)
                 {
@@ -315,9 +318,10 @@ namespace Config
                     if (hret == 0)
                     {
                         // Byte count is the block count times the block size the tag reports; 64
-                        // bytes of block buffer limit how much can be copied.
+                        // bytes of block buffer limit how much can be copied, and a read that
+                        // does not fit throws before it is counted.
+                        MyUtil.buf2buf(lDtb, offset, data, 0, (int)(pBlock.num * blockSize));
                         ret = (int)(pBlock.num * blockSize);
-                        MyUtil.buf2buf(lDtb, offset, data, 0, ret);
                     }
                     else
                     {
@@ -350,6 +354,8 @@ namespace Config
             // Frame length minus the 10 bytes of UID and address leaves the data length; for
             // example 26 gives 16 bytes, 4 blocks.
             len = len - 10;
+            // The data must fit the 64-byte block buffer; anything else is no write.
+            if (len < 0 || len > pBlock.block.Length) return 0;
             pBlock.addr = value / 4;
             pBlock.num = (uint)(len / 4);
             MyUtil.buf2buf(pBlock.block, 0, txbuf, 14, len);

@@ -99,7 +99,7 @@ namespace Config
             uint val = 0;
             if (bfloat)
             {
-                double t = p * 15625;
+                double t = (double)p * 15625;
                 // Divisor depends on the saved shifts; e.g. ui=1, uv=2 gives 2^12 = 4096, so
                 // p=4096 becomes 15625.
                 int bValue = 1 << (ui + uv + 9);

@@ -212,12 +212,11 @@ namespace Config
                 pid = (UInt16)value;
             }
             acktype = buf[offset + 16];
-            // bRet is overwritten by each following assignment, so only the final length
-            // comparison decides the result.
+            // An ACK, the transaction number sent and the length all must hold.
             bRet = acktype == 0;
-            bRet = buf[offset+15] == MyRdm.tranNum;
+            bRet = bRet && buf[offset+15] == MyRdm.tranNum;
             int subdev = buf[offset + 23];
-            bRet = (d_len + 2 == getRdm_App(subdev));
+            bRet = bRet && (d_len + 2 == getRdm_App(subdev));
 
             return bRet;
         }

@@ -170,6 +170,9 @@ namespace Config
             {
                 System.Diagnostics.Debug.Write(Err.Message);
             }
+            // An empty or unreadable dir.csv names no folder: the default one stays.
+            if (dir == "")
+                return datadir;
             return dir+"\\";
         }
 
@@ -407,8 +410,10 @@ namespace Config
                         totalDownloadedByte = osize + totalDownloadedByte;
                     }
                     else break;
-                    pVal = (int)(totalDownloadedByte * 100 / totalBytes);
-                } while (totalDownloadedByte < totalBytes);
+                    // Without a length (-1) the download runs to the end of the stream.
+                    if (totalBytes > 0)
+                        pVal = (int)(totalDownloadedByte * 100 / totalBytes);
+                } while (totalBytes < 0 || totalDownloadedByte < totalBytes);
 
                 fileStream.Close();
                 netStream.Close();
@@ -433,6 +438,16 @@ namespace Config
                 int totalBytes = (int)response.ContentLength;//get the url file length.
 
                 Stream netStream = response.GetResponseStream();
+                if (totalBytes < 0)
+                {
+                    // No length given: the whole stream is taken first, then read as below.
+                    MemoryStream ms = new MemoryStream();
+                    netStream.CopyTo(ms);
+                    netStream.Close();
+                    totalBytes = (int)ms.Length;
+                    ms.Position = 0;
+                    netStream = ms;
+                }
                 byte[] byt = new byte[totalBytes];
                 int osize;
                 int cnt = 0;
@@ -942,8 +957,8 @@ namespace Config
         public static bool equalLstr(List<string> lstr1, List<string> lstr2)
         {
             bool res=false;
-            if ((lstr1 == null && lstr2 != null) || (lstr2 == null && lstr1 != null))
-                return res;
+            if (lstr1 == null || lstr2 == null)
+                return lstr1 == lstr2;
             if (lstr1.Count != lstr2.Count)
                 return res;
             foreach (string s in lstr1)
@@ -1002,7 +1017,10 @@ namespace Config
                 int totalBytes = (int)response.ContentLength;//get the url file length.
                 Stream resnetStream = response.GetResponseStream();
                 byte[] resb = new byte[totalBytes];
-                int rss = resnetStream.Read(resb, 0, totalBytes);
+                int rss = 0, n;
+                // A reply may arrive in several reads.
+                while (rss < totalBytes && (n = resnetStream.Read(resb, rss, totalBytes - rss)) > 0)
+                    rss += n;
                 resnetStream.Close();
                 rtxt = Encoding.UTF8.GetString(resb, 0, rss);
 

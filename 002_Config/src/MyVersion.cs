@@ -58,9 +58,9 @@ namespace Config
         public string setnVerUI(int nver)
         {
             nver_ui = nver;
-            // UI versions are decimal: 105 gives "1.5", not "1.05", since the remainder is not
-            // zero-padded.
-            ver_ui = Convert.ToString((nver/100)) + "." + Convert.ToString(nver%100);
+            // UI versions are decimal: 105 gives "1.05" and 150 gives "1.50", the remainder
+            // zero-padded to two digits.
+            ver_ui = Convert.ToString((nver/100)) + "." + (nver%100).ToString("00");
             return ver_ui;
         }
         public int setVerBoot(string sver)

@@ -32,7 +32,7 @@ namespace Config
         public string cfg_MaxPo;
         public string cfg_rmin;
         public string cfg_fadetime;
-        public string cfg_DimmingType;
+        public string cfg_DimmingType = "";
         public string cfg_DimmingCurve;
         public string cfg_POL;
         public string cfg_SFL;
@@ -129,12 +129,13 @@ namespace Config
                     // Any exception (missing file, file locked, parse error inside getCfg) is
                     // swallowed and reported only as a false return.
                     int len = f.Read(buf, 0, 4096);
+                    // Closed before decoding, so a decode error does not leave the file open.
+                    f.Close();
                     if (len > 0)
                     {
                         getCfg(buf, len);
                         flag = true;
                     }
-                    f.Close();
                 }
             }
             catch (Exception)
@@ -274,8 +275,8 @@ namespace Config
             if (tlen > 5)/* >= 4 Module pid*/
             {
                 pos = iCmd.buf2val(buf, pos, 2, out temp);
-                // Replaces any model found by an earlier 0x01 record. getModel returns null when
-                // no entry has this PID.
+                // Replaces any model found by an earlier 0x01 record. getModel returns an empty
+                // model when no entry has this PID.
                 md = getModel(temp);
                 cfg_drvname = md.mname;
                 cfg_HWversion = md.hwid;
@@ -492,7 +493,8 @@ namespace Config
                     return f;
                 }
             }
-            return null;
+            // An unknown PID decodes on with no name and no limits.
+            return new Models { mid = mid };
         }
 
         /// <summary>
@@ -879,15 +881,17 @@ namespace Config
 
         /// <summary>
         /// Decodes inpath first, so the logged values always come from that file. If it is missing
-        /// or unreadable, fields keep their earlier values.
+        /// or can't be decoded, no log is written and false is returned.
         /// </summary>
         public bool GenerateXmlLog()
         {
-            getCfgPara(inpath);
+            if (!openCfg(inpath))
+                return false;
             string strvalue,strdevicenum;
             XmlDocument doc = new XmlDocument();
             //write head
             XmlDeclaration declaration = doc.CreateXmlDeclaration("1.0", "UTF-8", null);
+            doc.AppendChild(declaration);
 
             //write root
             XmlElement root = doc.CreateElement(string.Empty, "Datalogging", string.Empty);
@@ -1032,8 +1036,8 @@ namespace Config
             cfg_DimmingCurve.InnerText = this.cfg_DimmingCurve;
             cfg_Dimming.AppendChild(cfg_DimmingCurve);
 
-            // this.cfg_DimmingType must be non-null here. The local variable of the same name is
-            // the XML element.
+            // this.cfg_DimmingType stays "" until a record sets it. The local variable of the same
+            // name is the XML element.
             if (this.cfg_DimmingType.Equals("DALI"))
             {
                 XmlElement cfg_Power_On_Level = xmlDoc.CreateElement("Power_On_Level");

@@ -234,8 +234,9 @@ namespace Config
                 return false;
             }
             bok = Read(ref cc, ref pid, ref uid, ref label, buf, offset, ref len, tms, ref acktype);
-            // A reply from a different UID changes duid and suid only inside this method, so the
-            // final manufacturer-id check compares uid against itself and always passes.
+            // A reply from a different UID changes duid and suid only inside this method; the
+            // manufacturer-id check below compares it with the UID addressed.
+            UInt64 duid0 = duid;
             if (uid != duid)
             {
                 duid = uid;
@@ -250,7 +251,7 @@ namespace Config
                 cc == this.cc &&
                 pid == this.pid &&
                 acktype == 0 &&
-                MyRdm.getManId(uid) == MyRdm.getManId(duid);
+                MyRdm.getManId(uid) == MyRdm.getManId(duid0);
             return bok;
         }
         public bool Write(LABEL_MSG label, byte[] buf, int offset, int len)
@@ -310,7 +311,7 @@ namespace Config
             byte[] widbuf = new byte[widlen];
             byte[] rdmbuf = new byte[rdmlen];
             if (devIsNotReady()) return bok;
-            offset2 = iHid.read(widbuf, offset, widlen, tms);
+            offset2 = iHid.read(widbuf, 0, widlen, tms);
             if (!MyRdm.checkWidget(ref label, widbuf, 0, offset2)) return bok;
             index = MyUtil.buf2val(widbuf, 2, 2, out val32);
             // The RDM frame must fit in rdmbuf and inside the received widget data before it is
@@ -504,7 +505,8 @@ namespace Config
         }
         /// <summary>
         /// A discovery request is only followed by ack polling when the write succeeded. Once sent,
-        /// timer1 is restarted at 20 ms in ack mode so the first tick reads the reply.
+        /// timer1 is restarted at 20 ms in ack mode so the first tick reads the reply. A failed
+        /// write ends the discovery, so it does not stay busy with the timer off.
         /// </summary>
         private bool rdm_search_range(UInt64 min, UInt64 max)
         {
@@ -516,6 +518,10 @@ namespace Config
                 timer1mode = app_timer_mode.TIMER_DISCOVERY_ACK;
                 timer1.Interval = 20;
                 timer1.Enabled = true;
+            }
+            else
+            {
+                rdm_discovery_busy = false;
             }
             outScanSta(min, max);
             return bok;
@@ -632,6 +638,7 @@ namespace Config
         public bool startDiscover(UInt32 u32,int dis_tms)
         {
             bool bok = false;
+            this.dis_tms = dis_tms;
             if (devIsNotReady() || !isStopDiscover()) return false;//busy
             init_bound(u32);
             rdm_find_new_devices = false;
@@ -728,10 +735,9 @@ namespace Config
                 }
                 if (!found)
                 {
-                    // A first-time UID is added as in line and same; rdm_set_new_range only
-                    // queries DRV_IS_NEW or DRV_IS_OLD entries, so this one gets no device info
-                    // query from that pass.
-                    MyRdmDrv idrv = new MyRdmDrv(uid, (uint)(DRV_STATE.DRV_IN_LINE | DRV_STATE.DRV_IS_SAME));
+                    // A first-time UID is added as in line and new, so rdm_set_new_range sends it
+                    // a device info query when the scan finishes.
+                    MyRdmDrv idrv = new MyRdmDrv(uid, (uint)(DRV_STATE.DRV_IN_LINE | DRV_STATE.DRV_IS_NEW));
                     ldrv.Add(idrv);
                 }
                 outFindDrv(uid, ++gNdrv);
@@ -881,7 +887,7 @@ namespace Config
             bool bok;
             label = LABEL_MSG.LABEL_REC_DMX_PACKET;
             bok = Read(ref label, buf, 0, ref rxlen, dis_tms);
-            if (!bok)
+            if (!bok || rxlen == 0)
             {
                 timer1mode = app_timer_mode.TIMER_DISCOVERY_CONTINU;
                 iscan.updateSta(lower_bound, upper_bound, SCAN_STA.SCAN_STA_NONE_ACK);
@@ -932,12 +938,11 @@ namespace Config
                 return bok;
             }
             bok = Read(ref label, rxbuf, 0, ref rxlen, tms);
-            // Only an empty read is treated as failure. A read that failed with rxlen left
-            // unchanged still returns true.
-            if (rxlen == 0)
+            // A failed or empty read is a failure.
+            if (!bok || rxlen == 0)
             {
                 setText( "Read->label:" + label.ToString() + "...return:" + rxlen.ToString());
-                return bok;
+                return false;
             }
             if (label == LABEL_MSG.LABEL_ASCII_REQ)
             {

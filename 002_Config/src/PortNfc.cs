@@ -261,9 +261,9 @@ namespace Config
                 errCode = getErrCode("nfc_rd", param.result);
                 if (errCode == 0)
                 {
-                    // Four bytes per block are copied whatever cmd2 is, so rxbuf needs offset +
-                    // num*4 bytes of room.
-                    len = (int)(param.num * 4);
+                    // The block size follows cmd2 (4 bytes for 3, single bytes otherwise), so
+                    // rxbuf needs offset + num*blocksize bytes of room.
+                    len = (int)(param.num * getblocksize(cmd2));
                     for (i = 0; i < len; i++)
                     {
                         rxbuf[i + offset] = param.block[i];
@@ -299,7 +299,7 @@ namespace Config
             byte[] uid = new byte[8];
             ISO15693_BLOCKPARAM param;
             param = new ISO15693_BLOCKPARAM();
-            param.block = new byte[64];
+            param.block = new byte[128]; // 128 single bytes (cmd2 4) or 16 blocks of 4
 
             nfc.getUid(uid);
             param.addr = blockAddr;
@@ -992,9 +992,9 @@ namespace Config
                                     nfc.sta = 0x5a83;
                                     if (bAutoSet)
                                     {
-                                        // Removing the entry while the loop goes on shifts the
-                                        // next tag into index i, and the loop then skips it.
-                                        lnfc.RemoveAt(i);
+                                        // Removing the entry shifts the next tag into index i,
+                                        // so i steps back and the loop takes it next.
+                                        lnfc.RemoveAt(i--);
                                     }
                                     ver++;
                                 }
@@ -1003,7 +1003,7 @@ namespace Config
                                     nfc.sta = 0x5a81;
                                     if (bAutoSet)
                                     {
-                                        lnfc.RemoveAt(i);
+                                        lnfc.RemoveAt(i--);
                                     }
                                 }
                             }
@@ -1106,7 +1106,7 @@ namespace Config
                                         nfc.sta = 0x5a83;
                                         if (bAutoSet)
                                         {
-                                            lnfc.RemoveAt(i);
+                                            lnfc.RemoveAt(i--);
                                         }
                                         ver++;
                                     }
@@ -1115,7 +1115,7 @@ namespace Config
                                         nfc.sta = 0x5a81;
                                         if (bAutoSet)
                                         {
-                                            lnfc.RemoveAt(i);
+                                            lnfc.RemoveAt(i--);
                                         }
                                     }
                                 }
@@ -1581,15 +1581,14 @@ namespace Config
             return b;
         }
         /// <summary>
-        /// read_time_count is set to the retry count while read_time_out is cleared, so the count
-        /// is never below the limit and checkCmdTimeout does not fire until read_time_out is
-        /// raised.
+        /// Starts a wait of retry ticks for the reply to cmd; checkCmdTimeout reports it failed on
+        /// the retry-th tick without a reply.
         /// </summary>
         public void initCmdTimeout(int cmd, int retry)
         {
             send_cmd = cmd;
-            read_time_count = retry;
-            read_time_out = 0;
+            read_time_count = 0;
+            read_time_out = retry;
         }
 
         public bool getNewFW(int x, String guser)

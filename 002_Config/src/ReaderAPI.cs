@@ -338,6 +338,7 @@ namespace Config
                         result = true;
                     }
                 }
+                RegKey.Close();
             }
             return result;
         }
@@ -674,6 +675,8 @@ namespace Config
         {
             try
             {
+                // The timer would find the closed port and open it again; OpenDev restarts it.
+                timer1.Enabled = false;
                 serialPort1.Close();
             }
             catch (Exception ex)
@@ -884,6 +887,7 @@ namespace Config
                         result = true;
                     }
                 }
+                RegKey.Close();
             }
             return result;
         }
@@ -1064,10 +1068,11 @@ namespace Config
                 }
                 string test = "Fw V";
                 // Takes the text after "Fw V" as a decimal and multiplies by 10, so "Fw V1.2"
-                // gives 12. If the marker is missing, IndexOf gives -1 and the text from index 3
-                // onward is parsed instead. Any parse error is logged and 0 is returned.
+                // gives 12 whatever the culture. If the marker is missing, IndexOf gives -1 and
+                // the text from index 3 onward is parsed instead. Any parse error is logged and 0
+                // is returned.
                 string test2 = sReader.Substring(sReader.IndexOf(test) + test.Length);
-                re = (int)(Convert.ToDecimal(test2) * 10);
+                re = (int)(Convert.ToDecimal(test2, System.Globalization.CultureInfo.InvariantCulture) * 10);
             }
 
             catch (Exception ex)

@@ -175,7 +175,8 @@ namespace Config
         }
         public void dimValChanged()
         {
-            int num = Convert.ToInt32(dimVal.Text);
+            // Empty or non-numeric text reads as 0.
+            int num = MyUtil.ToInt(dimVal.Text);
             // Out-of-range text is put back to the previous level, so the comparison below then
             // finds no change.
             if (num > 200)

@@ -58,8 +58,8 @@ namespace Config
                 // The X axis starts 24 hours back, e.g. 30 hours in use gives 6.
                 hmin = nuh > 24 ? nuh - 24 : 0;
                 // tll must hold at least ll+1 entries, newest first; with 30 hours, j runs 23..0
-                // and plots hours 6..29.
-                ll = nuh < 24 ? nuh : 23;
+                // and plots hours 6..29, and with 5 hours, j runs 4..0 for hours 0..4.
+                ll = nuh < 24 ? nuh - 1 : 23;
                 for (j = ll; j >= 0; j--)
                 {
                     hul_otp[i] = nuh - j - 1; tlml_otp[i] = tll[j];

@@ -56,8 +56,8 @@ namespace Config
                 // Axis start is 24 hours back, e.g. 40 hours in use gives 16.
                 hmin = nuh > 24 ? nuh - 24 : 0;
                 // tld must hold at least ll+1 entries, newest at index 0; with 40 hours, hours
-                // 16..39 are plotted.
-                ll = nuh < 24 ? nuh : 23;
+                // 16..39 are plotted, and with 10 hours, hours 0..9.
+                ll = nuh < 24 ? nuh - 1 : 23;
                 for (j = ll; j >= 0; j--)
                 {
                     hud_otp[i] = nuh - j - 1; tlmd_otp[i] = tld[j];

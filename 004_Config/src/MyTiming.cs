@@ -287,7 +287,8 @@ namespace Config
                 // If poth lies past the last stretched segment, it is used unscaled.
                 if (pm >= ttd[i] && pm < ttd[i + 1])
                 {
-                    pm = pm * ptm / ptmn;
+                    // Mapped back by the same stretch the points got.
+                    pm = pm * ptm / (ptmn > ptmx ? ptmn : ptm);
                     if (pm < ttd1[i] - ttd1[1])
                         pm = Math.Round(pm, 0, MidpointRounding.AwayFromZero);
                     break;
@@ -722,10 +723,10 @@ namespace Config
             int m = 0;
             DateTime d1;
             getdtx(out d1, 1);
-            TimeSpan ts1 = new TimeSpan(d1.Day, d1.Hour, d1.Minute, d1.Second);
+            TimeSpan ts1 = new TimeSpan(d1.Ticks);
             DateTime d2;
             getdtx(out d2, 7);
-            TimeSpan ts2 = new TimeSpan(d2.Day, d2.Hour, d2.Minute, d2.Second);
+            TimeSpan ts2 = new TimeSpan(d2.Ticks);
             TimeSpan ts = ts2 - ts1;
             ts = new TimeSpan(ts.Hours, ts.Minutes, ts.Seconds);
             m = ts.Hours * 60 + ts.Minutes;
@@ -794,6 +795,8 @@ namespace Config
             {
                 case 1:
                     dt1l = iCmd.cmpDatetime((DateTimePicker)Lth[1], dt0l, dt2l, dt1l);
+                    // A new point 1 changes dt8l, the upper bound for point 7.
+                    getdtp0();
                     break;
                 case 2:
                     dt2l = iCmd.cmpDatetime((DateTimePicker)Lth[2], dt1l, dt3l, dt2l);

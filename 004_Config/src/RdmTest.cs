@@ -328,12 +328,12 @@ namespace Config
                 if (bret == false) return bret;
                 i = fadeUp.Length - nlp1;
                 lastDimVal = dimVal1;
-                // Sub-step count for this scene. Example: for i = 1, fadeUp = 40 gives val = 4000
-                // and nlp2 = 20, and 20 * 254 >= 4000 leaves it at 20. For i = 0, val = 100 gives
-                // nlp2 = 0, and 0 < 100 raises it to 1.
+                // Sub-step count for this scene, val / 200 rounded up. Example: for i = 1, fadeUp
+                // = 40 gives val = 4000 and nlp2 = 20, and 20 * 200 >= 4000 leaves it at 20. For
+                // i = 0, val = 100 gives nlp2 = 0, and 0 < 100 raises it to 1.
                 int val = fadeUp[i] * 100;
                 nlp2 = val / (2 * 100);
-                if(nlp2 * dimVal[i] < val) nlp2++;
+                if(nlp2 * (2 * 100) < val) nlp2++;
             }
             else
             {
@@ -589,7 +589,7 @@ namespace Config
             if(bret == false || wid_txLen == 0 || wid_rxLen == 0)
             {
                 outMsg("getWidgetBufLen ... fail");
-                return bret;
+                return false;
             }
             // Number of loopback frame sizes. wid_txLen must be above 1, because the guard above
             // only rules out 0. Example: wid_lenMax 512 and wid_txLen 65 give 8.
@@ -617,7 +617,7 @@ namespace Config
             {
                 if (label == LABEL_MSG.LABEL_HELP_RSP)
                 {
-                    outMsg(Encoding.ASCII.GetString(rxbuf, 0, err));
+                    outMsg(Encoding.ASCII.GetString(rxbuf, 0, rxlen));
                 }
                 else
                 {
@@ -667,7 +667,7 @@ namespace Config
             {
                 label = LABEL_MSG.LABEL_INFO_REQ;
                 bret = iDmxPort.WidgetCmd(ref label, txbuf, 0, rxbuf, ref rxlen, tms);
-                if (bret == true && label == LABEL_MSG.LABEL_HELP_RSP)
+                if (bret == true && label == LABEL_MSG.LABEL_INFO_REQ)
                 {
                     outMsg("LABEL_INFO_REQ => Pass");
                 }
@@ -723,7 +723,7 @@ namespace Config
         /// </summary>
         void outMsg(string str)
         {
-            string msg = iDmxPort.getMsg();
+            string msg = iDmxPort != null ? iDmxPort.getMsg() : null;
             if (msg != null)
                 richTextBox1.AppendText(msg);
             string str1 = str.Replace("\0", "");
@@ -741,7 +741,7 @@ namespace Config
             if (bret == false || wid_txLen == 0 || wid_rxLen == 0)
             {
                 outMsg("getWidgetBufLen ... fail");
-                return bret;
+                return false;
             }
             bret = iDmxPort.setWidPara(tms, ibreak, imab, irate);
             if(bret == false) outMsg("iDmxPort.setWidPara ... fail");

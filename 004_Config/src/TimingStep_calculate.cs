@@ -139,6 +139,7 @@ namespace Config
                         Number_Location++;
                         count++;                   
                     }
+                    mystreamInfo.Close();
                 }
                 else
                 {

@@ -99,8 +99,8 @@ namespace Config
             string str_l;
             int pos, len;
             // Returned when the argument can't be parsed. With no dot, IndexOf gives -1 and
-            // Substring throws. If the major part parses but the minor part fails, the value
-            // already holds major * 16, so "3.x" returns 0x30.
+            // Substring throws. If the major part parses but the minor part fails, the default
+            // is returned too, not a half-built value.
             uint drvVer = 0x2A;
             try
             {
@@ -117,6 +117,7 @@ namespace Config
             }
             catch (Exception)
             {
+                drvVer = 0x2A;
             }
             return drvVer;
         }

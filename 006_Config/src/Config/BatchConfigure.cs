@@ -317,18 +317,24 @@ namespace Config
                 stateResult = null;
                 uid_num = 0;
             }
-            for (int i = 0; i < uid_num; i++)
+            // UnReady tags are left out of the list: j counts the rows kept.
+            int tags = uid_num, j = 0;
+            for (int i = 0; i < tags; i++)
             {
-                Uid[i] = stateResult[0, i];
-                State[i] = stateResult[1, i];
+                Uid[j] = stateResult[0, i];
+                State[j] = stateResult[1, i];
                 // Any state other than "Ready" blocks configuring.
-                if (State[i] != "Ready")
+                if (State[j] != "Ready")
                 {
                     flag_ready = true;
                 }
-                if (State[i] == "UnReady")
+                if (State[j] == "UnReady")
                 {
                     uid_num--;
+                }
+                else
+                {
+                    j++;
                 }
             }
 
@@ -400,10 +406,10 @@ namespace Config
                 bt_Reconfigure_Failed.Visibility = Visibility.Hidden;
             }
 
-            bt_Configure.IsEnabled = false;
-
             flag_Config = false;
             Configuring_Enable(true);
+            // A new scan enables configuring again.
+            bt_Configure.IsEnabled = false;
 
             if (flag_fail)
             {
@@ -464,6 +470,8 @@ namespace Config
                     this.nport--;
                 }
                 this.lnfc.Clear();
+                // The port list is built again from the readers found.
+                this.cb_port.Items.Clear();
                 this.scanSta = false;
                 this.timer2.Start();
             }
@@ -522,8 +530,8 @@ namespace Config
                 bt_Reconfigure_Failed.Visibility = Visibility.Hidden;
             }
 
-            bt_Configure.IsEnabled = false;
             Configuring_Enable(true);
+            bt_Configure.IsEnabled = false;
 
             if (flag_fail)
             {

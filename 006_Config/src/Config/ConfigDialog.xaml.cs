@@ -49,7 +49,7 @@ namespace Config
         //Timer function
         private void Timer_Tick(object sender, EventArgs e)
         {
-            // Counting stops once the setter reaches 100 and stops the timer.
+            // Counting stops once the setter reaches 100, stops the timer and closes the dialog.
             Configure++;
         }
 
@@ -68,6 +68,7 @@ namespace Config
                 if (_Configure >= 100)
                 {
                     timer.Stop();
+                    this.Close();
                 }
             }
         }
