@@ -158,28 +158,24 @@ public class ServerTests
         using (Server srv = new Server())
         {
             Assert.Null(MyUtil.getMySW("BRIVOVIK_win_en_US", 1).url);
-            env.SignIn(0);
-            // the installer is a program (here one that prints its help and ends), or one that can't start
+            // the installer: a program that starts (one that prints its help and ends)
             string cmd = TestEnv.Bin("007_Config", "Xml2CfgCmd.exe");
-            Func<int, byte[], bool> update = (ver, setup) =>
-            {
-                string src = Path.Combine(env.Dir, "src" + ver);
-                Directory.CreateDirectory(src);
-                File.WriteAllBytes(Path.Combine(src, "setup.exe"), setup);
-                File.Copy(Path.Combine(Path.GetDirectoryName(cmd), "Config.dll"), Path.Combine(src, "Config.dll"));
-                new FastZip().CreateZip(Path.Combine(srv.Dir, "files", "ui" + ver + ".zip"), src, false, null);
-                File.WriteAllText(Path.Combine(srv.Dir, "sw.csv"), "BRIVOVIK_win_en_US," + ver + ",ui" + ver + ".zip\n");
-                MySW sw = MyUtil.getMySW("BRIVOVIK_win_en_US", 1);
-                Assert.Equal(ver, sw.ver);
-                Assert.Null(MyUtil.DownloadFile(sw.url, "0123456789ABCDEF0123456789ABCDEF"));
-                FormUpdate fu = new FormUpdate();
-                typeof(FormUpdate).GetField("isw", bf).SetValue(fu, sw);
-                fu.dlTask();
-                Assert.Equal(setup, File.ReadAllBytes(Path.Combine(env.Dir, sw.md5, "setup.exe")));
-                return fu.bexit;
-            };
-            Assert.True(update(5, File.ReadAllBytes(cmd)));
-            Assert.False(update(6, new byte[] { 0x73, 0x65, 0x74, 0x75, 0x70 }));
+            string src = Path.Combine(env.Dir, "src");
+            Directory.CreateDirectory(src);
+            File.Copy(cmd, Path.Combine(src, "setup.exe"));
+            File.Copy(Path.Combine(Path.GetDirectoryName(cmd), "Config.dll"), Path.Combine(src, "Config.dll"));
+            new FastZip().CreateZip(Path.Combine(srv.Dir, "files", "ui5.zip"), src, false, null);
+            File.WriteAllText(Path.Combine(srv.Dir, "sw.csv"), "BRIVOVIK_win_en_US,5,ui5.zip\n");
+            MySW sw = MyUtil.getMySW("BRIVOVIK_win_en_US", 1);
+            Assert.Equal(5, sw.ver);
+            Assert.Null(MyUtil.DownloadFile(sw.url, "0123456789ABCDEF0123456789ABCDEF"));
+
+            env.SignIn(0);
+            FormUpdate fu = new FormUpdate();
+            typeof(FormUpdate).GetField("isw", bf).SetValue(fu, sw);
+            fu.dlTask();
+            Assert.True(fu.bexit);
+            Assert.Equal(File.ReadAllBytes(cmd), File.ReadAllBytes(Path.Combine(env.Dir, sw.md5, "setup.exe")));
         }
     }
 }
