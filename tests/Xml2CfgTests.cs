@@ -70,7 +70,9 @@ public class Xml2CfgTests
         {
             MyXml x = new MyXml("02-04-949", env.Dir, 0x43, 0x28, Map);
             Assert.True(x.Xml2Cfg(Xml, "02-04-949"));
-            MyXmlLog log = new MyXmlLog(Path.Combine(env.Dir, "D1234.cfg"), env.Dir + "/", 1, "A", "B", new System.Collections.ArrayList { "E0040000AABBCCDD" });
+            string cfg = Path.Combine(env.Dir, "D1234.cfg");
+            System.Collections.ArrayList uids = new System.Collections.ArrayList { "E0040000AABBCCDD" };
+            MyXmlLog log = new MyXmlLog(cfg, env.Dir + "/", 1, "A", "B", uids);
             Assert.True(log.GenerateXmlLog());
             XmlDocument back = new XmlDocument();
             back.Load(Path.Combine(env.Dir, "LOG-A-B.xml"));
@@ -91,10 +93,10 @@ public class Xml2CfgTests
             Assert.True(n > 40);
             // a model the list lacks still decodes the later records; a missing cfg gives no log
             File.WriteAllText(Path.Combine(env.Dir, "modelsList.data"), "");
-            Assert.True(new MyXmlLog(Path.Combine(env.Dir, "D1234.cfg"), env.Dir + "/", 1, "A", "C", new System.Collections.ArrayList { "E0040000AABBCCDD" }).GenerateXmlLog());
+            Assert.True(new MyXmlLog(cfg, env.Dir + "/", 1, "A", "C", uids).GenerateXmlLog());
             back.Load(Path.Combine(env.Dir, "LOG-A-C.xml"));
             Assert.Equal(src.SelectSingleNode("//Timer").InnerText, back.SelectSingleNode("//Timer").InnerText);
-            Assert.False(new MyXmlLog(Path.Combine(env.Dir, "none.cfg"), env.Dir + "/", 1, "A", "D", new System.Collections.ArrayList { "E0040000AABBCCDD" }).GenerateXmlLog());
+            Assert.False(new MyXmlLog(cfg + ".none", env.Dir + "/", 1, "A", "D", uids).GenerateXmlLog());
         }
     }
 

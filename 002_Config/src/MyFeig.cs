@@ -320,8 +320,9 @@ namespace Config
                         // Byte count is the block count times the block size the tag reports; 64
                         // bytes of block buffer limit how much can be copied, and a read that
                         // does not fit throws before it is counted.
-                        MyUtil.buf2buf(lDtb, offset, data, 0, (int)(pBlock.num * blockSize));
-                        ret = (int)(pBlock.num * blockSize);
+                        int n = (int)(pBlock.num * blockSize);
+                        MyUtil.buf2buf(lDtb, offset, data, 0, n);
+                        ret = n;
                     }
                     else
                     {
