@@ -159,7 +159,7 @@ public class ServerTests
         {
             Assert.Null(MyUtil.getMySW("BRIVOVIK_win_en_US", 1).url);
             // the installer: a program that starts (one that prints its help and ends)
-            string cmd = TestEnv.Bin("007_Config", "Xml2CfgCmd.exe");
+            string cmd = TestEnv.Bin("Xml2CfgCmd", "Xml2CfgCmd.exe");
             string src = Path.Combine(env.Dir, "src");
             Directory.CreateDirectory(src);
             File.Copy(cmd, Path.Combine(src, "setup.exe"));

@@ -17,7 +17,7 @@ public class Xml2CfgTests
     {
         using (TestEnv env = new TestEnv())
         {
-            string o = env.Run("007_Config", "Xml2CfgCmd.exe", "", Xml, "02-04-949", Map, env.Dir);
+            string o = env.Run("Xml2CfgCmd", "Xml2CfgCmd.exe", "", Xml, "02-04-949", Map, env.Dir);
             string cfg = Path.Combine(env.Dir, "D1234.cfg");
             Assert.Contains(cfg, o);
             byte[] b = File.ReadAllBytes(cfg);
@@ -37,7 +37,7 @@ public class Xml2CfgTests
             Directory.CreateDirectory(dir);
             File.Copy(Xml, Path.Combine(dir, "a.xml"));
             File.WriteAllText(Path.Combine(dir, "b.xml"), "<Datalogging>");
-            string o = env.Run("007_Config", "Xml2CfgCmd.exe", "x", dir, "02-04-949", Map, env.Dir);
+            string o = env.Run("Xml2CfgCmd", "Xml2CfgCmd.exe", "x", dir, "02-04-949", Map, env.Dir);
             Assert.Contains("b.xml -> ER_XML_FILE", o);
             Assert.Contains("OK = 1, ER = 1" + Environment.NewLine, o);
             Assert.True(File.Exists(Path.Combine(env.Dir, "a.cfg")));

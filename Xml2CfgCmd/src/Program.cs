@@ -63,15 +63,13 @@ namespace Config
             else if (bdir)
             {
                 int ok = 0;
-                string fn_temp;
                 // Only *.xml files directly inside the folder are converted; subfolders are not
                 // searched.
                 string[] arr_fn = Directory.GetFiles(fn_xml, "*.xml");
                 foreach (var item in arr_fn)
                 {
-                    fn_temp = item;
-                    Console.Write(fn_temp + " -> ");
-                    if (iXml.Xml2Cfg(fn_temp, plm_code))
+                    Console.Write(item + " -> ");
+                    if (iXml.Xml2Cfg(item, plm_code))
                         ok++;
                 }
                 // Every file that doesn't report success counts as an error.
