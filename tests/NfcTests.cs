@@ -84,7 +84,7 @@ public class NfcTests
             string cfg = Path.Combine(env.Dir, "D1234.cfg");
             string tag = env.Tag("7", "E004000011223344");
             // no licence: the reader is not opened
-            Assert.Contains("no this port", env.Run("003_Config", "ConfigureCmd.exe", "", cfg, "1", "7"));
+            Assert.Contains("no this port", env.Run("ConfigureCmd", "ConfigureCmd.exe", "", cfg, "1", "7"));
             env.SignIn(NFC);
             Assert.Equal(-3, new MyNfcCmd(cfg, 1, "9").WaitAndWrite());
             Assert.Equal(-3, new MyNfcCmd(cfg, 2, "").WaitAndWrite());

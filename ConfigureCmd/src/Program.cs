@@ -39,14 +39,7 @@ namespace Config
 
             if(args.Length>2)
             {
-                try
-                {
-                    DeviceID = args[2];
-                }
-                catch (Exception )
-                {
-                      DeviceID = null;   
-                }
+                DeviceID = args[2];
             }
 
 
@@ -63,12 +56,12 @@ namespace Config
                 while (iNfcCmd != null)
                 {
                     int irt = iNfcCmd.WaitAndWrite();
-                    if (irt == -3)
+                    if (irt == (int)enum_code_cmd.ER_NO_NFC_PORT)
                     {
                         Console.WriteLine ("no this port");
                         break;
                     }
-                    // -3 always stops; any other nonzero result stops unless -R was given, in
+                    // ER_NO_NFC_PORT always stops; any other nonzero result stops unless -R was given, in
                     // which case the reader is reinitialised and the loop keeps going.
                     if (irt != 0)
                     {
