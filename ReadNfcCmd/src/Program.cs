@@ -7,7 +7,6 @@ namespace Config
 	{
 		public static int nport = 1;
 		public static MyNfcCmd iNfcCmd = null;
-		static bool bredo = false;
 		static ConsoleKeyInfo key;
 		static void Main(string[] args)
 		{
@@ -15,12 +14,8 @@ namespace Config
 			while (iNfcCmd != null)
 			{
 				int retv = iNfcCmd.ReadAndShow(1);
-#if DEBUG
-				if (retv != 0 )
-#else
-        if ( retv != 0 )
-#endif // DEBUG
-        {
+				if (retv != 0)
+				{
 					break;
 				}
 				Thread.Sleep(100);
