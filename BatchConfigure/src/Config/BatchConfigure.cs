@@ -426,7 +426,6 @@ namespace Config
         //showResult
         private uint showResult(string[,] Result)
         {
-            uint fail_num_showResult;
             uint uid_num = (uint)Result.Length / 2;
             uint num_success = 0, num_fail = 0;
 
@@ -449,9 +448,7 @@ namespace Config
             this.tb_numSuccess.Text = Convert.ToString(num_success);
             this.tb_numFail.Text = Convert.ToString(num_fail);
 
-            fail_num_showResult = num_fail;
-
-            return fail_num_showResult;
+            return num_fail;
         }
 
         //Scan_Port
@@ -583,7 +580,7 @@ namespace Config
                             // A single Read of up to 4096 bytes. Bytes past 4096 are ignored.
                             int readLen = fileStream.Read(cfgBuf, 0, 4096);
 
-                            if ((readLen > 0) && (cfgBuf[8] == 58))
+                            if ((readLen > 0) && (cfgBuf[8] == (byte)enum_frame.FRAME_HEAD_3A))
                             {
                                 uint midval;
 
