@@ -12,7 +12,7 @@ using Xunit;
 public class TestEnv : IDisposable
 {
     public static readonly string Repo = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
-    public static readonly string Data = Path.Combine(Repo, "002_Config/data");
+    public static readonly string Data = Path.Combine(Repo, "Config/data");
     public readonly string Dir;
     private readonly string oldCwd = Environment.CurrentDirectory;
 
