@@ -1,6 +1,4 @@
 using System;
-using System.ComponentModel;
-using System.Text;
 using System.Windows.Forms;
 using System.Resources;
 using System.Globalization;

@@ -1,8 +1,6 @@
 using System;
-using System.Windows.Forms;
 using System.IO.Ports;
 using System.Threading;
-using ICSharpCode.SharpZipLib.Zip;
 
 
 namespace Config
@@ -148,7 +146,7 @@ namespace Config
 	       * return i0+len */
         public byte val2buf(byte[] buf, byte i0, int len, uint val)
         {
-            byte t = (byte)i0;
+            byte t = i0;
             if (len == 1)
             {
                 buf[t++] = (byte)(val);
@@ -186,26 +184,26 @@ namespace Config
             else if (len == 2)
             {
                 val = buf[i0 + 1];
-                val = (uint)(val << 8);
-                val = (uint)(val | buf[i0]);
+                val = val << 8;
+                val = val | buf[i0];
             }
             else if (len == 3)
             {
                 val = buf[i0 + 2];
-                val = (uint)(val << 8);
-                val = (uint)(val | buf[i0 + 1]);
-                val = (uint)(val << 8);
-                val = (uint)(val | buf[i0]);
+                val = val << 8;
+                val = val | buf[i0 + 1];
+                val = val << 8;
+                val = val | buf[i0];
             }
             else if (len == 4)
             {
                 val = buf[i0 + 3];
-                val = (uint)(val << 8);
-                val = (uint)(val | buf[i0 + 2]);
-                val = (uint)(val << 8);
-                val = (uint)(val | buf[i0 + 1]);
-                val = (uint)(val << 8);
-                val = (uint)(val | buf[i0]);
+                val = val << 8;
+                val = val | buf[i0 + 2];
+                val = val << 8;
+                val = val | buf[i0 + 1];
+                val = val << 8;
+                val = val | buf[i0];
             }
             else
             {
@@ -264,7 +262,7 @@ namespace Config
                     toTemp--;
                 }
 
-                iRead = serialPort1.Read(m_acBuffer, 0, (int)rxLen);
+                iRead = serialPort1.Read(m_acBuffer, 0, rxLen);
                 if (iRead <= minLen)
                     return false;
                 else
@@ -308,8 +306,8 @@ namespace Config
                 {
                     serialPort1.Open();
                 }
-                int iWritten = (int)txLen;
-                int iWriteLen = (int)dwLen;
+                int iWritten = txLen;
+                int iWriteLen = dwLen;
 
                 // Payload is limited to txLen-8 bytes; any excess is silently dropped, so callers
                 // must split larger data.
@@ -405,8 +403,8 @@ namespace Config
             bool ret = false;
             byte[] buf = new byte[16];
             byte j = 0;
-            j = val2buf(buf, j, 4, (uint)config[0]);
-            j = val2buf(buf, j, 4, (uint)config[1]);
+            j = val2buf(buf, j, 4, config[0]);
+            j = val2buf(buf, j, 4, config[1]);
             write(0xA100A55A, buf, 8); /* Don't care response of CMD_UPDATE_CONFIG */
             ret = read(buf, 8, 200, true);
 
@@ -440,8 +438,8 @@ namespace Config
                     len = bufTemp.Length - 8;
                 }
                 temp = 0;
-                temp = val2buf(bufTemp, temp, 4, (uint)start_addr);
-                temp = val2buf(bufTemp, temp, 4, (uint)total_len);
+                temp = val2buf(bufTemp, temp, 4, start_addr);
+                temp = val2buf(bufTemp, temp, 4, total_len);
                 buf2buf(bufTemp, temp, buf, startPtr, len);
                 ret = write(0xA000A55A, bufTemp, (len + 8));
                 if (ret == true)
@@ -469,8 +467,8 @@ namespace Config
             bool ret = false;
             byte[] buf = new byte[16];
             byte j = 0;
-            j = val2buf(buf, j, 4, (uint)config[0]);
-            j = val2buf(buf, j, 4, (uint)config[1]);
+            j = val2buf(buf, j, 4, config[0]);
+            j = val2buf(buf, j, 4, config[1]);
             if (write(0xA300A55A, buf, 8))
             {
                 ret = read(null, 0, 500, true);

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
-using System.Windows.Forms;
 using System.Diagnostics;
 
 using FEDM.Core;
-using FEDM.Core.TagHandler;
-using FEDM.Core.Utility;
 
 namespace Config
 {
@@ -394,8 +390,8 @@ namespace Config
                     uint hret = 0;
                     uint blockSize = 4;
                     byte[] lStb = pBlock.block;
-                    hret = v.WriteMultipleBlocks((uint)(pBlock.addr),
-                            (uint)(pBlock.num),
+                    hret = v.WriteMultipleBlocks(pBlock.addr,
+                            pBlock.num,
                             blockSize,
                             lStb);
                     if (hret == 0)

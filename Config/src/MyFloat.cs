@@ -34,7 +34,7 @@ namespace Config
                 index++;
                 temp >>= 1;
             }
-            temp = (uint)(temp | index << 13);
+            temp = temp | index << 13;
             return temp;
         }
 
@@ -43,8 +43,8 @@ namespace Config
             uint val;
             uint unit;
 
-            val = (uint)(x & ((uint)0x1FFF));
-            unit = (uint)((x >> 13) & ((uint)0x07));
+            val = x & 0x1FFF;
+            unit = (x >> 13) & 0x07;
             // Decoding restores the magnitude without the dropped bits; e.g. 21384 gives 5000<<2 =
             // 20000.
             val <<= (int)unit;
@@ -71,7 +71,7 @@ namespace Config
 
         private static int getUnit(uint x)
         {
-            int unit = (int)((int)((uint)x >> 13) & 0x7);
+            int unit = (int)(x >> 13) & 0x7;
             return unit;
         }
 
@@ -89,7 +89,7 @@ namespace Config
             }
             else
             {
-                val = (uint)((v * 125) >> 1);
+                val = (v * 125) >> 1;
             }
             return val;
         }
@@ -143,7 +143,7 @@ namespace Config
 
             {
                 float f;
-                f = (float)val;
+                f = val;
                 f = f / 100;
                 val = (uint)Math.Round(f, 0, MidpointRounding.AwayFromZero);
             }
@@ -159,7 +159,7 @@ namespace Config
                 // Inverse of power2float with divisor 78125 = 15625*5 and shift one less; a large
                 // p shifted left can overflow uint.
                 int b = ui + uv + 8;
-                val = (uint)(p << b);
+                val = p << b;
                 double dou;
                 dou = val;
                 dou = dou / 78125;

@@ -71,7 +71,7 @@ namespace Config
 
             double p = 22;
             double v;
-            double pu = (double)5000 ;
+            double pu = 5000;
             for (int i = 0; i < pmax; i++)
             {
                 v=rt[i];

@@ -1,7 +1,4 @@
-using ICSharpCode.SharpZipLib.Zip;
-using System.Security.Cryptography;
 using System;
-using System.Timers;
 
 namespace Config
 {
@@ -178,7 +175,7 @@ namespace Config
             // longer.
             bRet = d_len == (len - 2);
             if (!bRet) return bRet;
-            ptr = (int)offset + d_len;
+            ptr = offset + d_len;
 
             // read crc from frame
             ptr = MyUtil.buf2val(buf, ptr, 2, out rd_crc);
@@ -196,7 +193,7 @@ namespace Config
             // rd_uid
             MyUtil.buf2val(buf, offset + 9, 6, out uid);
             MyUtil.buf2val(buf, offset + 21, 2, out value);
-            byte t_cc = (byte)buf[offset + 20];
+            byte t_cc = buf[offset + 20];
             // Command class, sender UID and PID are copied back from the reply into the caller's
             // ref arguments whenever they differ.
             if (t_cc != cc + 1)

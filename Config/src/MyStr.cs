@@ -1,6 +1,3 @@
-using System.Security.Cryptography;
-using System.Timers;
-
 namespace Config
 {
     /// <summary>

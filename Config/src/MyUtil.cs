@@ -1,8 +1,6 @@
-using ICSharpCode.SharpZipLib.Zip;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Management;
@@ -403,7 +401,7 @@ namespace Config
                 byte[] by = new byte[1024];
                 do
                 {
-                    int osize = netStream.Read(by, 0, (int)(1024));
+                    int osize = netStream.Read(by, 0, 1024);
                     if (osize > 0)
                     {
                         fileStream.Write(by, 0, osize);
@@ -1003,7 +1001,7 @@ namespace Config
                 byte[] by = new byte[2048];
                 do
                 {
-                    int osize = lfs.Read(by, 0, (int)(2048));
+                    int osize = lfs.Read(by, 0, 2048);
                     if (osize > 0)
                     {
                         netStream.Write(by, 0, osize);

@@ -1,10 +1,6 @@
 using System;
 using System.Collections;
-using System.Drawing;
-using System.Management;
 using System.Text;
-using System.Threading;
-using System.Windows.Forms;
 using System.Xml;
 
 namespace Config
@@ -502,8 +498,8 @@ namespace Config
         /// </summary>
         public void init_Uvi()
         {
-            uint uomax = (uint)md.uomax;
-            uint iomax = (uint)md.iomax;
+            uint uomax = md.uomax;
+            uint iomax = md.iomax;
             MyFloat.setUvi(uomax, iomax);
         }
 

@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Linq;
 using System.Diagnostics;
-using System.Resources;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -527,7 +525,7 @@ namespace Config
                 txbuf = nfc.txbuf;
                 // Byte count rounded up to 4-byte blocks, for example 224 bytes gives 56 blocks,
                 // sent as 16,16,16,8.
-                val = (val % psize != 0) ? (int)(val / psize + 1) : (int)(val / psize);
+                val = (val % psize != 0) ? val / psize + 1 : val / psize;
             }
             while (val > 0)
             {
@@ -579,7 +577,7 @@ namespace Config
                     txbuf = nfc.rxbuf;
                 }
 
-                val = (val % psize != 0) ? (int)(val / psize + 1) : (int)(val / psize);
+                val = (val % psize != 0) ? val / psize + 1 : val / psize;
             }
             while (val > 0)
             {
@@ -1346,7 +1344,7 @@ namespace Config
             offs = offset + 4;
             i = buf[offs++] & 1;
             offs = MyUtil.buf2val(buf, offs, 2, out val);
-            j = (int)buf[offs++];
+            j = buf[offs++];
             bR = nfcpwm.setPwm(i, j, val, true);
             if (!bR)
             {

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Text;
 using System.Resources;
 using System.ComponentModel;
 using System.Diagnostics;
-using System.Drawing;
 using System.IO.Ports;
 using System.Threading;
 using System.Windows.Forms;
