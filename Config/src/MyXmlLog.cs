@@ -151,13 +151,13 @@ namespace Config
 
             int smod = MyUtil.getclmod(lmod);
 
-            byte cfg_len_number;
+            enum_cmd1 cmd1;
             byte cfg_DV;
             byte version;
             byte cfg_conv;
-            int cfg_array_total;
+            enum_cmd2 cmd2;
             uint temp;
-            uint cfg_H3;
+            uint mid;
 
             iCmd.buf2val(buf, 0, 1, out temp);
             cfg_conv = (byte)temp;
@@ -173,11 +173,11 @@ namespace Config
 
             iCmd.buf2val(buf, 2, 2, out temp);/* Product ID */
             // The product ID is kept because the 0x01 record needs it to look up the model.
-            cfg_H3 = temp;
+            mid = temp;
             iCmd.buf2val(buf, 4, 1, out temp);/* 比例dt2 */
             cfg_DV = (byte)temp;
 
-            offset = 8;
+            offset = (int)configMap.HEADER_END_INDEX;
 
             // findCmd moves offset onto the next record and returns its length. The loop stops
             // once offset reaches len, so a truncated last record is skipped.
@@ -190,18 +190,18 @@ namespace Config
                 }
                 // Each record carries 0xA0 at offset+1 and its record type at offset+2. A record
                 // with any other pair is stepped over without being decoded.
-                cfg_len_number = buf[offset + 1];
-                cfg_array_total = buf[offset + 2];
-                if ((cfg_len_number == 0xA0) && (cfg_array_total == 0x00))
+                cmd1 = (enum_cmd1)buf[offset + 1];
+                cmd2 = (enum_cmd2)buf[offset + 2];
+                if ((cmd1 == enum_cmd1.CMD_BRIVOVIK_WR_A0) && (cmd2 == enum_cmd2.BRIVOVIK_PARA_00))
                 { get_para(buf, offset, cmdlen); }
-                else if ((cfg_len_number == 0xA0) && (cfg_array_total == 0x01))
+                else if ((cmd1 == enum_cmd1.CMD_BRIVOVIK_WR_A0) && (cmd2 == enum_cmd2.BRIVOVIK_RATIO_01))
                 {
                     // The model must be looked up before get_ratio, because get_ratio calls
                     // init_Uvi, which reads md.
-                    md = getModel(cfg_H3);
-                    // Bit 0x0020_0000 of the model job flags decides whether the Luminaire_Info
+                    md = getModel(mid);
+                    // The F_NFC_D4i bit of the model job flags decides whether the Luminaire_Info
                     // block is written for each device.
-                    cfg_luminaire_info = Convert.ToBoolean(md.jobs & 0x0020_0000);
+                    cfg_luminaire_info = Convert.ToBoolean(md.jobs & (ulong)enum_mfun.F_NFC_D4i);
                     cfg_drvname = md.mname;
                     cfg_HWversion = md.hwid;
                     get_ratio(buf, offset, cmdlen);
@@ -211,21 +211,21 @@ namespace Config
                     cfg_MaxIo = Convert.ToString(Math.Round((double)md.iomax * cfg_vrmax / 1000.0));
                     cfg_MaxVo = Convert.ToString(md.uomax);
                 }
-                else if ((cfg_len_number == 0xA0) && (cfg_array_total == 0x09))
+                else if ((cmd1 == enum_cmd1.CMD_BRIVOVIK_WR_A0) && (cmd2 == enum_cmd2.BRIVOVIK_TIMING_DIM_09))
                 { get_timingdim(buf, offset, cmdlen); }
-                else if ((cfg_len_number == 0xA0) && (cfg_array_total == 0x0A))
+                else if ((cmd1 == enum_cmd1.CMD_BRIVOVIK_WR_A0) && (cmd2 == enum_cmd2.BRIVOVIK_LAC_0A))
                 { get_lac(buf, offset, cmdlen); }
-                else if ((cfg_len_number == 0xa0) && (cfg_array_total == 0x0b))
+                else if ((cmd1 == enum_cmd1.CMD_BRIVOVIK_WR_A0) && (cmd2 == enum_cmd2.BRIVOVIK_OTP_0B))
                 { get_otp(buf, offset, cmdlen); }
-                else if ((cfg_len_number == 0xa0) && (cfg_array_total == 0x16))
+                else if ((cmd1 == enum_cmd1.CMD_BRIVOVIK_WR_A0) && (cmd2 == enum_cmd2.BRIVOVIK_NTC_16))
                 { get_ntc(buf, offset, cmdlen); }
-                else if ((cfg_len_number == 0xa0) && (cfg_array_total == 0x1f))
+                else if ((cmd1 == enum_cmd1.CMD_BRIVOVIK_WR_A0) && (cmd2 == enum_cmd2.BRIVOVIK_INPUT_1F))
                 { get_input(buf, offset, cmdlen); }
-                else if ((cfg_len_number == 0xa0) && (cfg_array_total == 0x21))
+                else if ((cmd1 == enum_cmd1.CMD_BRIVOVIK_WR_A0) && (cmd2 == enum_cmd2.BRIVOVIK_LUMINAIRE1_21))
                 { get_Luminaire1(buf, offset, cmdlen); }
-                else if ((cfg_len_number == 0xa0) && (cfg_array_total == 0x22))
+                else if ((cmd1 == enum_cmd1.CMD_BRIVOVIK_WR_A0) && (cmd2 == enum_cmd2.BRIVOVIK_LUMINAIRE2_22))
                 { get_Luminaire2(buf, offset, cmdlen); }
-                else if ((cfg_len_number == 0xa0) && (cfg_array_total == 0x27))
+                else if ((cmd1 == enum_cmd1.CMD_BRIVOVIK_WR_A0) && (cmd2 == enum_cmd2.BRIVOVIK_ControlPhase_27))
                 { get_controlphase(buf, offset, cmdlen); };
                 // cmdlen must be the full record length, or the next record would be read from the
                 // wrong place.
@@ -276,7 +276,7 @@ namespace Config
                 md = getModel(temp);
                 cfg_drvname = md.mname;
                 cfg_HWversion = md.hwid;
-                cfg_luminaire_info = Convert.ToBoolean(md.jobs & 0x0020_0000);
+                cfg_luminaire_info = Convert.ToBoolean(md.jobs & (ulong)enum_mfun.F_NFC_D4i);
                 cfg_DimmingType = getDimType(reg1);
 
                 // Bit 0 set selects the linear curve, and bit 0 clear selects the logistic one.
