@@ -161,7 +161,7 @@ namespace Config
             int hret = 0;
             // txbuf[3] is the frame length field; only the write path uses it, to size the data.
             int usln = txbuf[3];
-            if (0xA7 == cmd1)
+            if ((byte)enum_cmd1.CMD_WR_NFC_A7 == cmd1)
             {
                 switch (cmd2)
                 {
@@ -169,7 +169,7 @@ namespace Config
                 }
             }
 
-            if (0xA9 == cmd1)
+            if ((byte)enum_cmd1.CMD_RD_NFC_A9 == cmd1)
             {
                 switch (cmd2)
                 {
@@ -196,7 +196,7 @@ namespace Config
                 // Each UID is 8 bytes, so 25 tags fill 200 bytes, the size of the uid buffer.
                 uint buflen = pUid.num * 8;
                 rxlen1 = (byte)MyUtil.buf2buf(paraUid, rxlen1, pUid.uid, 0, (Byte)buflen);
-                iCmd.set_cmd(170, cmd2, rxlen1, paraUid, rxbuf, out rxlen1, out rxlen, 0);
+                iCmd.set_cmd((byte)enum_cmd1.CMD_RD_NFC_ACK_AA, cmd2, rxlen1, paraUid, rxbuf, out rxlen1, out rxlen, 0);
                 // The response length drops by one from what set_cmd reports; the same adjustment
                 // is made in every reply.
                 rxlen = (byte)(rxlen - 1);
@@ -281,7 +281,7 @@ namespace Config
 
                 value = pBlock.num * 4;
                 rxlen1 = (byte)MyUtil.buf2buf(paraMem, rxlen1, pBlock.block, 0, (Byte)value);
-                iCmd.set_cmd(170, cmd2, rxlen1, paraMem, rxbuf, out rxlen1, out rxlen, 0);
+                iCmd.set_cmd((byte)enum_cmd1.CMD_RD_NFC_ACK_AA, cmd2, rxlen1, paraMem, rxbuf, out rxlen1, out rxlen, 0);
                 rxlen = (byte)(rxlen - 1);
             }
             return hret;
@@ -367,7 +367,7 @@ namespace Config
                 // The write reply echoes UID and address, then one zero status byte.
                 rxlen1 = iCmd.val2buf(paraMem, rxlen1, 1, 0);
 
-                iCmd.set_cmd(168, cmd2, rxlen1, paraMem, rxbuf, out rxlen1, out rxlen, 0);
+                iCmd.set_cmd((byte)enum_cmd1.CMD_WR_NFC_ACK_A8, cmd2, rxlen1, paraMem, rxbuf, out rxlen1, out rxlen, 0);
                 rxlen = (byte)(rxlen - 1);
             }
             return hret;

@@ -109,11 +109,11 @@ namespace Config
             so = buf2buf(s, so, pUid, 0, 8);
             so = iCmd.val2buf(s, so, 2, pBlock.addr * rn);
             so = iCmd.val2buf(s, so, 1, pBlock.num * rn);
-            iCmd.set_cmd(0xa9, cmd2, so, s, ss, out so, out sso, port);
+            iCmd.set_cmd((byte)enum_cmd1.CMD_RD_NFC_A9, cmd2, so, s, ss, out so, out sso, port);
             if (iCom != null) { ri = iCom.write(ss, sso, true, true, r1); }
             if (iFeig != null) { ri = iFeig.write(ss, sso, true, true, r1); }
             if (iHfr != null) { ri = iHfr.write(ss, sso, true, true, r1); }
-            if (!isAck(r1, ri, 0xaa, cmd2, pUid, 18))
+            if (!isAck(r1, ri, (byte)enum_cmd1.CMD_RD_NFC_ACK_AA, cmd2, pUid, 18))
             {//cmd
                 return 0;
             }
@@ -160,12 +160,12 @@ namespace Config
             so = iCmd.val2buf(s, so, 2, a);
             rb = (byte)(pBlock.num * rn);
             so = buf2buf(s, so, pBlock.block, 0, rb);
-            iCmd.set_cmd(0xa7, cmd2, so, s, ss, out so, out sso, port);
+            iCmd.set_cmd((byte)enum_cmd1.CMD_WR_NFC_A7, cmd2, so, s, ss, out so, out sso, port);
             if (iHfr != null) { ri = iHfr.write(ss, sso, true, true, r1); }
             if (iCom != null) { ri = iCom.write(ss, sso, true, true, r1); }
             if (iFeig != null) { ri = iFeig.write(ss, sso, true, true, r1); }
 
-            if (!isAck(r1, ri, 0xa8, cmd2, pUid, 18))
+            if (!isAck(r1, ri, (byte)enum_cmd1.CMD_WR_NFC_ACK_A8, cmd2, pUid, 18))
             {
                 return 0;
             }
@@ -196,11 +196,11 @@ namespace Config
             byte[] sdata = new byte[32];
             byte cmd2 = 2;//#define TYPE_ISO15693_INVENTORY              2
             iCmd.val2buf(sdata, 0, 8, 0);//mask =0
-            iCmd.set_cmd(0xa9, cmd2, 8, sdata, s, out so, out sso, port);
+            iCmd.set_cmd((byte)enum_cmd1.CMD_RD_NFC_A9, cmd2, 8, sdata, s, out so, out sso, port);
             if (iHfr != null) { ri = iHfr.write(s, sso, true, true, ss); }
             if (iCom != null) { ri = iCom.write(s, sso, true, true, ss); }
             if (iFeig != null) { ri = iFeig.write(s, sso, true, true, ss); }
-            if (!isAck(ss, ri, 0xaa, cmd2, null, 15))
+            if (!isAck(ss, ri, (byte)enum_cmd1.CMD_RD_NFC_ACK_AA, cmd2, null, 15))
             {//cmd
                 return 0;
             }
@@ -243,13 +243,13 @@ namespace Config
             so = iCmd.val2buf(s, so, 2, ADDR);
             so = iCmd.val2buf(s, so, 1, 1);
 
-            iCmd.set_cmd(0xa9, cmd2, so, s, ss, out so, out sso, port);
+            iCmd.set_cmd((byte)enum_cmd1.CMD_RD_NFC_A9, cmd2, so, s, ss, out so, out sso, port);
             if (iHfr != null) { ri = iHfr.write(ss, sso, true, true, r1); }
             if (iCom != null) { ri = iCom.write(ss, sso, true, true, r1); }
             if (iFeig != null) { ri = iFeig.write(ss, sso, true, true, r1); }
 
 
-            if (!isAck(r1, ri, 0xaa, cmd2, uid, 18))
+            if (!isAck(r1, ri, (byte)enum_cmd1.CMD_RD_NFC_ACK_AA, cmd2, uid, 18))
             {
                 return 0;
             }
@@ -286,12 +286,12 @@ namespace Config
             so = iCmd.val2buf(s, so, 1, 1);
 
 
-            iCmd.set_cmd(0xa9, cmd2, so, s, ss, out so, out sso, port);
+            iCmd.set_cmd((byte)enum_cmd1.CMD_RD_NFC_A9, cmd2, so, s, ss, out so, out sso, port);
             if (iHfr != null) { ri = iHfr.write(ss, sso, true, true, r1); }
             if (iCom != null) { ri = iCom.write(ss, sso, true, true, r1); }
             if (iFeig != null) { ri = iFeig.write(ss, sso, true, true, r1); }
 
-            if (!isAck(r1, ri, 0xaa, cmd2, uid, 18))
+            if (!isAck(r1, ri, (byte)enum_cmd1.CMD_RD_NFC_ACK_AA, cmd2, uid, 18))
             {
                 return r;
             }
@@ -324,12 +324,12 @@ namespace Config
             so = iCmd.val2buf(s, so, 2, addr);
             so = iCmd.val2buf(s, so, 1, val);
 
-            iCmd.set_cmd(0xa7, cmd2, so, s, ss, out so, out sso, port);
+            iCmd.set_cmd((byte)enum_cmd1.CMD_WR_NFC_A7, cmd2, so, s, ss, out so, out sso, port);
             if (iHfr != null) { ri = iHfr.write(ss, sso, true, true, r1); }
             if (iCom != null) { ri = iCom.write(ss, sso, true, true, r1); }
             if (iFeig != null) { ri = iFeig.write(ss, sso, true, true, r1); }
 
-            if (!isAck(r1, ri, 0xa8, cmd2, pUid, 18))
+            if (!isAck(r1, ri, (byte)enum_cmd1.CMD_WR_NFC_ACK_A8, cmd2, pUid, 18))
             {
                 return r;
             }

@@ -356,9 +356,9 @@ namespace Config
                 num = (uint)((len > 16) ? 16 : len);
                 // Addresses from 128 up are stored from the start of rxbuf, so either read area
                 // fills the same buffer from offset 0.
-                if (addr >= 128)
+                if (addr >= (uint)nfc_map.RX1_NFC_DATA_ADDR)
                 {
-                    offlen = ((int)addr - 128);
+                    offlen = ((int)addr - (int)nfc_map.RX1_NFC_DATA_ADDR);
                     offlen *= (int)(blockSize);
                 }
                 else
@@ -460,7 +460,7 @@ namespace Config
             {
                 if (Readarea == 1)
                 {
-                    addr = (128);
+                    addr = (uint)nfc_map.RX1_NFC_DATA_ADDR;
                 }
                 else
                 {
@@ -468,7 +468,7 @@ namespace Config
                 }
 
                 cmd2 = 3;
-                ll = 288;
+                ll = (int)nfc_map.RX_MAX_LEN_NFC;
             }
 
             do
@@ -515,11 +515,11 @@ namespace Config
                 // the area that readnfcR reads back from 128 or 0.
                 if (Readarea == 1)
                 {
-                    addr = (200);
+                    addr = (uint)nfc_map.TX1_NFC_DATA_ADDR;
                 }
                 else
                 {
-                    addr = (72);
+                    addr = (uint)nfc_map.TX_NFC_DATA_ADDR;
                 }
 
                 txbuf = nfc.txbuf;
@@ -568,7 +568,7 @@ namespace Config
                 psize = 4;
                 if (Readarea == 1)
                 {
-                    addr = (128);
+                    addr = (uint)nfc_map.RX1_NFC_DATA_ADDR;
                     txbuf = nfc.rxbuf;
                 }
                 else
@@ -627,7 +627,7 @@ namespace Config
             {
                 return 0;
             }
-            int r = getCmd(rxbuf, 0xa3, 0x01);
+            int r = getCmd(rxbuf, (byte)enum_cmd1.CMD_BRIVOVIK_RD_ACK_A3, (byte)enum_cmd2.BRIVOVIK_RATIO_01);
             return r;
         }
 
@@ -644,7 +644,7 @@ namespace Config
             // A frame with cmd1 0xa0 and cmd2 0x00, 0x01 or 0x21 starts a new sequence, so the
             // staging buffer is emptied before appending. Later frames are added after what is
             // already there.
-            if ((cmd1 == 0xa0) && ((cmd2 == 0x00) || (cmd2 == 0x01) || (cmd2 == 0x21)))
+            if ((cmd1 == (byte)enum_cmd1.CMD_BRIVOVIK_WR_A0) && ((cmd2 == (byte)enum_cmd2.BRIVOVIK_PARA_00) || (cmd2 == (byte)enum_cmd2.BRIVOVIK_RATIO_01) || (cmd2 == (byte)enum_cmd2.BRIVOVIK_LUMINAIRE1_21)))
             {
                 nfcb.txlen = 0;
             }
@@ -652,7 +652,7 @@ namespace Config
             n = nfcb.txlen;
             // All staged frames together must fit in 224 bytes. A frame that would go past that is
             // refused whole and the method returns 0, with nothing copied.
-            if (n + len > 224)
+            if (n + len > (int)nfc_map.TX_MAX_LEN_NFC)
             {
                 return 0;
             }
@@ -680,12 +680,12 @@ namespace Config
             byte[] p = nfc.rxbuf;
             // An 0xa3 frame with cmd2 1 or 0x21 restarts the write position in the tag image at
             // zero. Other 0xa3 frames append, with 288 bytes in total at most.
-            if ((cmd1 == 0xa3) && (cmd2 == 1 || cmd2 == 0x21))
+            if ((cmd1 == (byte)enum_cmd1.CMD_BRIVOVIK_RD_ACK_A3) && (cmd2 == (byte)enum_cmd2.BRIVOVIK_RATIO_01 || cmd2 == (byte)enum_cmd2.BRIVOVIK_LUMINAIRE1_21))
             {
                 nfcb.index = 0;
             }
             int n = nfcb.index;
-            if (n + txlen > 288)
+            if (n + txlen > (int)nfc_map.RX_MAX_LEN_NFC)
             {
                 return 0;
             }
@@ -706,14 +706,14 @@ namespace Config
                 return false;
             }
 
-            if (23 == cmd2)
+            if ((byte)enum_cmd2.BRIVOVIK_NFC_17 == cmd2)
             {
                 st_nfc nfc = (st_nfc)lnfc[0];
                 int rt = writenfcrb(nfc);
                 return (rt == nfc.rxlen);
             }
 
-            int n = setCmd(txbuf, offset, txlen, 0xa3, cmd2);
+            int n = setCmd(txbuf, offset, txlen, (byte)enum_cmd1.CMD_BRIVOVIK_RD_ACK_A3, cmd2);
             if (n != txlen)
             {
                 return false;
@@ -739,7 +739,7 @@ namespace Config
 
             for (i = 0; i < nfc.rxlen;)
             {
-                if (p[i] == 0x3a)
+                if (p[i] == (byte)enum_frame.FRAME_HEAD_3A)
                 {
                     if (i + 3 >= nfc.rxlen)
                     {
@@ -771,7 +771,7 @@ namespace Config
                         // first piece are copied, two bytes are taken from the gap, and the second
                         // piece is appended. The length byte (index m) is then rewritten and the
                         // byte-sum over rxbuf[1..k-4] is put back at k-3.
-                        if (cmd2 == 0x21)
+                        if (cmd2 == (byte)enum_cmd2.BRIVOVIK_LUMINAIRE1_21)
                         {
                             n = p[i + 3] + 5;
                             m = i + 3;
@@ -783,7 +783,7 @@ namespace Config
                             {
                                 return 0;
                             }
-                            if (p[i] == 0x0d && p[i + 1] == 0x0a)
+                            if (p[i] == (byte)enum_frame.FRAME_END1_0D && p[i + 1] == (byte)enum_frame.FRAME_END2_0A)
                             {
                                 rxbuf[j++] = p[i + 2];
                                 rxbuf[j++] = p[i + 4];
@@ -870,7 +870,7 @@ namespace Config
                     else
                     {
                         byte cmd1, cmd2;
-                        cmd1 = 0xa3;
+                        cmd1 = (byte)enum_cmd1.CMD_BRIVOVIK_RD_ACK_A3;
                         cmd2 = txbuf[offset + 2];
 
                         ver = getCmd(rxbuf, cmd1, cmd2);
@@ -921,7 +921,7 @@ namespace Config
                     else
                     {
                         byte cmd1, cmd2;
-                        cmd1 = 0xa3;
+                        cmd1 = (byte)enum_cmd1.CMD_BRIVOVIK_RD_ACK_A3;
                         cmd2 = txbuf[offset + 2];
 
                         ver = getCmd(rxbuf, cmd1, cmd2);
@@ -974,9 +974,9 @@ namespace Config
                     }
                     else
                     {
-                        if (cmd1 == 0xa3)
+                        if (cmd1 == (byte)enum_cmd1.CMD_BRIVOVIK_RD_ACK_A3)
                         {
-                            if (cmd2 != 0x17)
+                            if (cmd2 != (byte)enum_cmd2.BRIVOVIK_NFC_17)
                             {
                                 if (UpdateRdRatioCmdAck(buf, offset, len, cmd2))
                                 {
@@ -1013,17 +1013,17 @@ namespace Config
                             {
                                 ver++;
                             }
-                            if (cmd1 == 0xa4 || cmd1 == 0xa5)
+                            if (cmd1 == (byte)enum_cmd1.CMD_NFC_RD_A4 || cmd1 == (byte)enum_cmd1.CMD_NFC_RD2_A5)
                             {
                                 getUid();
                                 // Padding the staging buffer to the full 224 bytes means writenfc
                                 // writes a fixed-size image and never leaves stale data from a
                                 // longer earlier frame.
-                                for (int j = nfcb.txlen; j < 224; j++)
+                                for (int j = nfcb.txlen; j < (int)nfc_map.TX_MAX_LEN_NFC; j++)
                                 {
                                     nfcb.txbuf[j] = 0;
                                 }
-                                nfc.txlen = 224;
+                                nfc.txlen = (int)nfc_map.TX_MAX_LEN_NFC;
                                 result = writenfc(nfc);
                                 if (result == nfc.txlen)
                                 {
@@ -1078,9 +1078,9 @@ namespace Config
                     }
                     else
                     {
-                        if (cmd1 == 0xa3)
+                        if (cmd1 == (byte)enum_cmd1.CMD_BRIVOVIK_RD_ACK_A3)
                         {
-                            if (cmd2 != 0x17)
+                            if (cmd2 != (byte)enum_cmd2.BRIVOVIK_NFC_17)
                             {
                                 if (UpdateRdRatioCmdAck(buf, offset, len, cmd2))
                                 {
@@ -1126,14 +1126,14 @@ namespace Config
                             {
                                 ver++;
                             }
-                            if (cmd1 == 0xa4 || cmd1 == 0xa5)
+                            if (cmd1 == (byte)enum_cmd1.CMD_NFC_RD_A4 || cmd1 == (byte)enum_cmd1.CMD_NFC_RD2_A5)
                             {
                                 getUid();
-                                for (int j = nfcb.txlen; j < 224; j++)
+                                for (int j = nfcb.txlen; j < (int)nfc_map.TX_MAX_LEN_NFC; j++)
                                 {
                                     nfcb.txbuf[j] = 0;
                                 }
-                                nfc.txlen = 224;
+                                nfc.txlen = (int)nfc_map.TX_MAX_LEN_NFC;
                                 result = writenfc(nfc);
                                 if (result == nfc.txlen)
                                 {
@@ -1165,7 +1165,7 @@ namespace Config
             do
             {
                 len = iCmd.findCmd(cfg, ref off, cfglen);
-                int next = len == 0 ? -1 : (cfg[off + 2] == 0x21 || cfg[off + 2] == 0x22) ? 1 : 0;
+                int next = len == 0 ? -1 : (cfg[off + 2] == (byte)enum_cmd2.BRIVOVIK_LUMINAIRE1_21 || cfg[off + 2] == (byte)enum_cmd2.BRIVOVIK_LUMINAIRE2_22) ? 1 : 0;
                 if (area >= 0 && next != area)
                 {
                     byte[] end = new byte[8];
@@ -1200,7 +1200,7 @@ namespace Config
             {
                 lnfc.Clear();
                 lnfc.Add(nfc);
-                int len = getCmd(rx, 0xa3, 0x01);
+                int len = getCmd(rx, (byte)enum_cmd1.CMD_BRIVOVIK_RD_ACK_A3, (byte)enum_cmd2.BRIVOVIK_RATIO_01);
                 string s = len > 7 ? (differentModel || iCmd.getDrvXh(rx, 0, len) == mid ? "Ready" : enum_code_cmd.ER_Differentmodel.ToString())
                     : ipart.check_jobs((ulong)enum_jobs.NFC_FIRST_SET) ? "Ready" : "UnReady";
                 l.Add(new string[] { string.Format("{0:X16}", nfc.uid64), s });
@@ -1521,7 +1521,7 @@ namespace Config
             // 0x200000 is active, any detected tag counts as found.
             if (len > 7)
             {
-                if (rxbuf[0] == 0x3a && rxbuf[1] == 0xa3 && rxbuf[2] == 0x01)
+                if (rxbuf[0] == (byte)enum_frame.FRAME_HEAD_3A && rxbuf[1] == (byte)enum_cmd1.CMD_BRIVOVIK_RD_ACK_A3 && rxbuf[2] == (byte)enum_cmd2.BRIVOVIK_RATIO_01)
                 {
                     if (bcmdRun == false)
                     {
@@ -1529,7 +1529,7 @@ namespace Config
                         // the command handler and counts only if the reply is 0xa2/1. During a
                         // command, the driver version fields are taken from it directly.
                         int l = iCmd.command(rxbuf, 0, portNo);
-                        b = iCmd.cmpCmd(l, 0xa2, 1);
+                        b = iCmd.cmpCmd(l, (byte)enum_cmd1.CMD_BRIVOVIK_RD_A2, (byte)enum_cmd2.BRIVOVIK_RATIO_01);
                     }
                     else
                     {

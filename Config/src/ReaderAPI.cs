@@ -220,7 +220,7 @@ namespace Config
             // offset, which marks where this frame starts.
             if (len == offset)
             {
-                if (rdata == 0x3A)
+                if (rdata == (byte)enum_frame.FRAME_HEAD_3A)
                 {
                     buf[len] = (byte)rdata;
                     len = 1 + offset;
@@ -465,7 +465,7 @@ namespace Config
             }
 
             byte txlen, offset;
-            iCmd.set_cmd(162, 1, 0x00, null, bff, out offset, out txlen, portNo);//命令 ， 参数长度 ， 参数  
+            iCmd.set_cmd((byte)enum_cmd1.CMD_BRIVOVIK_RD_A2, 1, 0x00, null, bff, out offset, out txlen, portNo);//命令 ， 参数长度 ， 参数  
             // txlen - 1 bytes are sent, so the last byte built by set_cmd is left out.
             len = tx2rx(bff, offset, (byte)(txlen - 1), true, true, rxbuf); //rxbuf      [ 3A A2 01 00 |芯片类型 CheckSum 回车换行 ]
 
@@ -474,16 +474,16 @@ namespace Config
             if (len > (txlen + 7)) // datalength  = 7  data and buf don't to be covered
             {
                 re1 = 0;
-                if (rxbuf[re1] == ':' && rxbuf[re1 + 1] == 162 && rxbuf[re1 + 2] == 0X01)
+                if (rxbuf[re1] == ':' && rxbuf[re1 + 1] == (byte)enum_cmd1.CMD_BRIVOVIK_RD_A2 && rxbuf[re1 + 2] == 0X01)
                 {
                     // The second frame is looked for at txlen, so this check relies on the first
                     // reply frame being exactly txlen bytes long.
                     re1 = txlen;
 
-                    if (rxbuf[re1] == ':' && rxbuf[re1 + 1] == 163 && rxbuf[re1 + 2] == 0X01)
+                    if (rxbuf[re1] == ':' && rxbuf[re1 + 1] == (byte)enum_cmd1.CMD_BRIVOVIK_RD_ACK_A3 && rxbuf[re1 + 2] == 0X01)
                     {
                         int cmd = iCmd.command(rxbuf, re1, portNo);//计算校验
-                        re = iCmd.cmpCmd(cmd, 162, 1);	// 比较
+                        re = iCmd.cmpCmd(cmd, (byte)enum_cmd1.CMD_BRIVOVIK_RD_A2, 1);	// 比较
                     }
                 }
             }
@@ -768,7 +768,7 @@ namespace Config
 
             if (rxlen == 0)
             {
-                if (rdata == 0x3A)
+                if (rdata == (byte)enum_frame.FRAME_HEAD_3A)
                 {
                     rxbuf[rxlen] = (byte)rdata;
                     rxlen = 1;
@@ -1013,7 +1013,7 @@ namespace Config
             {
                 return re;
             }
-            iCmd.set_cmd(169, 1, 0x08, this.key, bff, out offset, out txlen, 0); //设置命令
+            iCmd.set_cmd((byte)enum_cmd1.CMD_RD_NFC_A9, 1, 0x08, this.key, bff, out offset, out txlen, 0); //设置命令
             len = tx2rx(bff, offset, txlen, true, true, rxbuf);	// write to reader
 
             if (len > 7)
@@ -1021,7 +1021,7 @@ namespace Config
                 re1 = 0;
                 // Reply 170 (01) to command 169 carries an ASCII identity string of byte-3 length,
                 // starting at byte 4. NUL characters are removed from it.
-                if (rxbuf[re1] == ':' && rxbuf[re1 + 1] == 170 && rxbuf[re1 + 2] == 0x01)
+                if (rxbuf[re1] == ':' && rxbuf[re1 + 1] == (byte)enum_cmd1.CMD_RD_NFC_ACK_AA && rxbuf[re1 + 2] == 0x01)
                 {
                     len = rxbuf[re1 + 3];
                     sReader = System.Text.Encoding.ASCII.GetString(rxbuf, re1 + 4, len);
