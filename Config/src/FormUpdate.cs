@@ -144,7 +144,7 @@ namespace Config
                     }
                 }
             }
-            catch (ThreadAbortException e)
+            catch (ThreadAbortException)
             {
             }
             dlTaskExit = true;

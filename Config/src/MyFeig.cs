@@ -255,8 +255,6 @@ namespace Config
             int hret;
             uint value;
             byte[] cardid = new byte[8];
-            byte[] exchgbuf = new byte[4096];
-            byte[] tempbuf = new byte[4096];
             ISO15693_BLOCKPARAM pBlock = new ISO15693_BLOCKPARAM();
             pBlock.block = new byte[64];
 
@@ -340,8 +338,6 @@ namespace Config
             int hret;
             uint value;
             byte[] cardid = new byte[8];
-            byte[] exchgbuf = new byte[4096];
-            byte[] tempbuf = new byte[4096];
             ISO15693_BLOCKPARAM pBlock = new ISO15693_BLOCKPARAM();
             pBlock.block = new byte[64];
 

@@ -148,7 +148,6 @@ namespace Config
         /// </summary>
         public int WriteBlock(byte[] pUid, ref ISO15693_BLOCKPARAM pBlock, int port, byte cmd2)
         {
-            int r = 0;
             byte[] s = new byte[256]; byte[] ss = new byte[256];
             byte[] r1 = new byte[256];
             byte so, sso, ri = 0, rb;

@@ -231,8 +231,6 @@ namespace Config
             ISO15693_BLOCKPARAM param;
             param = new ISO15693_BLOCKPARAM();
             param.block = new byte[64];
-            byte[] txbuf = new byte[4096];
-            byte[] rxBuf = new byte[4096];
 
 
             nfc.getUid(uid);
@@ -1521,7 +1519,7 @@ namespace Config
             // 0x200000 is active, any detected tag counts as found.
             if (len > 7)
             {
-                if (rxbuf[0] == (byte)enum_frame.FRAME_HEAD_3A && rxbuf[1] == (byte)enum_cmd1.CMD_BRIVOVIK_RD_ACK_A3 && rxbuf[2] == (byte)enum_cmd2.BRIVOVIK_RATIO_01)
+                if (rxbuf[0] == 0x3a && rxbuf[1] == 0xa3 && rxbuf[2] == 0x01)
                 {
                     if (bcmdRun == false)
                     {
@@ -1529,7 +1527,7 @@ namespace Config
                         // the command handler and counts only if the reply is 0xa2/1. During a
                         // command, the driver version fields are taken from it directly.
                         int l = iCmd.command(rxbuf, 0, portNo);
-                        b = iCmd.cmpCmd(l, (byte)enum_cmd1.CMD_BRIVOVIK_RD_A2, (byte)enum_cmd2.BRIVOVIK_RATIO_01);
+                        b = iCmd.cmpCmd(l, 0xa2, 1);
                     }
                     else
                     {
