@@ -54,7 +54,7 @@ namespace Config
             outbuf[i++] = n;
             if (data != null)
                 i = MyUtil.buf2buf(outbuf, i, data, 0, n);
-            outbuf[i] = (byte)MyUtil.getCRC16(outbuf, 1, i - 1);
+            outbuf[i] = (byte)MyUtil.getSum16(outbuf, 1, i - 1);
             i++;
             outbuf[i++] = (byte)enum_frame.FRAME_END1_0D;
             outbuf[i++] = (byte)enum_frame.FRAME_END2_0A;
@@ -76,7 +76,7 @@ namespace Config
             int n = buf[off + 3];
             if (len < n + 7 || off + n + 7 > buf.Length)
                 return false;
-            return buf[off + 4 + n] == (byte)MyUtil.getCRC16(buf, off + 1, n + 3);
+            return buf[off + 4 + n] == (byte)MyUtil.getSum16(buf, off + 1, n + 3);
         }
 
         /// <summary>

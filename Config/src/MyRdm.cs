@@ -86,14 +86,14 @@ namespace Config
 
             ptr = MyUtil.buf2buf(rbuf, ptr, abuf, offset, len);     // append data
 
-            value = MyUtil.getCRC16(rbuf, 0, t_len);
+            value = MyUtil.getSum16(rbuf, 0, t_len);
             ptr = MyUtil.val2buf(rbuf, ptr, 2, value);
 
             return ptr;
         }
         /// <summary>
-        /// Wraps rbuf[offset..offset+len] as 0x7e, label, 2-byte length, data, CRC16 over the data,
-        /// 0xe7. With len 0 no CRC is written, so the frame is 5 bytes rather than len + 7.
+        /// Wraps rbuf[offset..offset+len] as 0x7e, label, 2-byte length, data, 16-bit sum of the
+        /// data, 0xe7. With len 0 no sum is written, so the frame is 5 bytes rather than len + 7.
         /// </summary>
         public static int msg2widget(LABEL_MSG label, byte[] wbuf, byte[] rbuf, int offset, int len)
         {
@@ -107,7 +107,7 @@ namespace Config
 
             if (len > 0)
             {
-                UInt32 value = MyUtil.getCRC16(wbuf, 4, len);
+                UInt32 value = MyUtil.getSum16(wbuf, 4, len);
                 ptr = MyUtil.val2buf(wbuf, ptr, 2, value);
             }
 
@@ -139,7 +139,7 @@ namespace Config
                 // two CRC bytes, end.
                 bRet = len == (value + 0x7);
                 if (!bRet) return bRet;
-                t_crc = MyUtil.getCRC16(buf, ptr, (int)value);
+                t_crc = MyUtil.getSum16(buf, ptr, (int)value);
             
                 // check crc16   
                 ptr += (int)value;
@@ -179,7 +179,7 @@ namespace Config
 
             // read crc from frame
             ptr = MyUtil.buf2val(buf, ptr, 2, out rd_crc);
-            t_crc = MyUtil.getCRC16(buf, offset, d_len);
+            t_crc = MyUtil.getSum16(buf, offset, d_len);
             bRet = (t_crc == rd_crc);
             if (!bRet) return bRet;
 

@@ -1031,7 +1031,7 @@ namespace Config
 
         }
 
-        public static UInt16 getCRC16(byte[] buf, int offset, int len)
+        public static UInt16 getSum16(byte[] buf, int offset, int len)
         {
             UInt16 rv = 0;
             for (int i = 0; i < len; i++)

@@ -765,7 +765,7 @@ namespace Config
                     chkh = (byte)(msg[13 + i] & msg[14 + i]);
                     chkl = (byte)(msg[15 + i] & msg[16 + i]);
                     uchk = (ushort)((chkh << 8) | chkl);
-                    var ucrc = MyUtil.getCRC16(msg, i + 1, 12);
+                    var ucrc = MyUtil.getSum16(msg, i + 1, 12);
                     if (ucrc != uchk)
                     {
                         outdebugMsg(String.Format("crc er {0:X8} != {1:X8}", ucrc, uchk));
