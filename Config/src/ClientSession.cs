@@ -16,8 +16,7 @@ namespace Config
 
         public string GetIPStr()
         {
-            string res =((IPEndPoint)ClientSocket.RemoteEndPoint).Address.ToString();
-            return res;
+            return ((IPEndPoint)ClientSocket.RemoteEndPoint).Address.ToString();
         }
     }
 }

@@ -71,8 +71,7 @@ namespace Config
 
         private static int getUnit(uint x)
         {
-            int unit = (int)(x >> 13) & 0x7;
-            return unit;
+            return (int)(x >> 13) & 0x7;
         }
 
 

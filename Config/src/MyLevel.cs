@@ -124,8 +124,7 @@ namespace Config
         public double getl200(byte i200, byte rmax, byte rmin, int linear)
         {
             byte i254 = i200i254(i200);
-            double r = getl254(i254, rmax, rmin, linear);
-            return r;
+            return getl254(i254, rmax, rmin, linear);
         }
         /// <summary>
         /// Returns the output in percent with one decimal, for a curve index i254 (0..254). rmax is
@@ -226,8 +225,7 @@ namespace Config
             ushort m = i200;
             m = (ushort)(i200 * 254);
             m /= 200;
-            byte i254 = (byte)m;
-            return i254;
+            return (byte)m;
         }
 
         /// <summary>

@@ -43,8 +43,7 @@ namespace Config
             d = b / 298.15 - b / (vt + 273.15);
             d= System.Math.Exp(d);
             d= rt/ d;
-            int y = (int)Math.Round(d, MidpointRounding.AwayFromZero);
-            return y;
+            return (int)Math.Round(d, MidpointRounding.AwayFromZero);
         }
         /// <summary>
         /// Inverse of t2r: T = B*298.15 / (B - 298.15*ln(R25/R)) - 273.15. vr must be non-zero.
@@ -59,8 +58,7 @@ namespace Config
             d= b - 298.15 * d;
             d = b *298.15 / d;
             d -=273.15;
-            int y = (int)Math.Round(d, MidpointRounding.AwayFromZero);
-            return y;
+            return (int)Math.Round(d, MidpointRounding.AwayFromZero);
         }
 
         /// <summary>

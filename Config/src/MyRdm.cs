@@ -31,20 +31,17 @@ namespace Config
         public static UInt16 getManId(UInt64 uid)
         {
             // 2 bytes
-            UInt16 value = (UInt16)((uid >> 32) & 0xFFFF);
-            return value;
+            return (UInt16)((uid >> 32) & 0xFFFF);
         }
         public static byte getDrvType(UInt64 uid)
         {
             // 1 bytes
-            byte value = (byte)((uid >> 24) & 0xFF);
-            return value;
+            return (byte)((uid >> 24) & 0xFF);
         }
         public static UInt32 getDrvSn(UInt64 uid)
         {
             // 3 bytes
-            UInt32 value = (UInt32)((uid) & 0xFFFFFF);
-            return value;
+            return (UInt32)((uid) & 0xFFFFFF);
         }
         public static UInt64 buid = 0xffffffffffff;
         public static UInt64 duid = 0xffffffffffff;      // the widget UID

@@ -1041,8 +1041,7 @@ namespace Config
 
         public static string gettime()
         {
-            string dt = DateTime.Now.ToLongTimeString()+"."+string.Format("{0:D3}",(DateTime.Now.Millisecond));
-            return dt;
+            return DateTime.Now.ToLongTimeString()+"."+string.Format("{0:D3}",(DateTime.Now.Millisecond));
         }
         public static int getPageIndex(TabControl tabControl)
         {

@@ -197,8 +197,7 @@ namespace Config
 
         private string getMsg(string msg)
         {
-            string str = ipart.pname + " " + MyUtil.gettime() + " " + portName + " : " + msg + "\n";
-            return str;
+            return ipart.pname + " " + MyUtil.gettime() + " " + portName + " : " + msg + "\n";
         }
 
         private int getErrCode(string istr, HFREADER_OPRESULT result)
@@ -625,8 +624,7 @@ namespace Config
             {
                 return 0;
             }
-            int r = getCmd(rxbuf, (byte)enum_cmd1.CMD_BRIVOVIK_RD_ACK_A3, (byte)enum_cmd2.BRIVOVIK_RATIO_01);
-            return r;
+            return getCmd(rxbuf, (byte)enum_cmd1.CMD_BRIVOVIK_RD_ACK_A3, (byte)enum_cmd2.BRIVOVIK_RATIO_01);
         }
 
         private int wrBuf(byte[] buf, int offset, int len)
