@@ -29,7 +29,6 @@ namespace Config
         private string outpath;
         private uint uiVer;
         private uint drvVer;
-        private int ercode;
         private string erstr = "";
         private string[] fdtime = new MyXmlLog(null, null, 0, null, null, null).fdtime;
 
@@ -82,7 +81,6 @@ namespace Config
 
         private bool result(int code, string str)
         {
-            ercode = code;
             if (code == 0)
                 erstr = str;
             else if (code > 0)
