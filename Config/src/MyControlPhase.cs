@@ -38,26 +38,26 @@ namespace Config
             int j = 0;
             if (mode == 1)      //模式为持续时间
             {
-                nbl[j] = (double)(0); nbr[j++] = (double)100;
-                nbl[j] = 60; nbr[j++] = (double)(100);
+                nbl[j] = 0; nbr[j++] = 100;
+                nbl[j] = 60; nbr[j++] = 100;
                 nbl[j] = 100; nbr[j++] = (double)(nud_controlphase_out.Value);
                 nbl[j] = 160; nbr[j++] = (double)(nud_controlphase_out.Value);
-                nbl[j] = 200; nbr[j++] = (double)100;
-                nbl[j] = 270; nbr[j++] = (double)100;
+                nbl[j] = 200; nbr[j++] = 100;
+                nbl[j] = 270; nbr[j++] = 100;
             }
             else if (mode == 2)       //模式为信号
             {
-                nbl[j] = (double)(0); nbr[j++] = (double)(nud_controlphase_out.Value);
+                nbl[j] = 0; nbr[j++] = (double)(nud_controlphase_out.Value);
                 nbl[j] = 60; nbr[j++] = (double)(nud_controlphase_out.Value);
-                nbl[j] = 100; nbr[j++] = (double)100;
-                nbl[j] = 160; nbr[j++] = (double)100;
+                nbl[j] = 100; nbr[j++] = 100;
+                nbl[j] = 160; nbr[j++] = 100;
                 nbl[j] = 200; nbr[j++] = (double)(nud_controlphase_out.Value);
                 nbl[j] = 270; nbr[j++] = (double)(nud_controlphase_out.Value);
             }
             else                    //固定输出状态
             {
-                nbl[j] = (double)(0); nbr[j++] = (double)100;
-                nbl[j] = 270; nbr[j++] = (double)100;
+                nbl[j] = 0; nbr[j++] = 100;
+                nbl[j] = 270; nbr[j++] = 100;
             }
             return j;
         }
@@ -71,22 +71,22 @@ namespace Config
             int j = 0; int k = 0;
             if (Signal == 1)
             {
-                nbl[j] = (double)(0); nbr1[j++] = (double)100;
-                nbl[j] = 60; nbr1[j++] = (double)100;
-                nbl[j] = 60; nbr1[j++] = (double)0;
+                nbl[j] = 0; nbr1[j++] = 100;
+                nbl[j] = 60; nbr1[j++] = 100;
+                nbl[j] = 60; nbr1[j++] = 0;
 
-                nb2[k] = 100; nbr2[k++] = (double)0;
-                nb2[k] = 100; nbr2[k++] = (double)100;
+                nb2[k] = 100; nbr2[k++] = 0;
+                nb2[k] = 100; nbr2[k++] = 100;
                 nb2[k] = 160; nbr2[k++] = 100;
             }
             else
             {
-                nbl[j] = 60; nbr1[j++] = (double)0;
-                nbl[j] = 60; nbr1[j++] = (double)100;
+                nbl[j] = 60; nbr1[j++] = 0;
+                nbl[j] = 60; nbr1[j++] = 100;
                 nbl[j] = 100; nbr1[j++] = 100;
-                nbl[j] = 100; nbr1[j++] = (double)0;
+                nbl[j] = 100; nbr1[j++] = 0;
 
-                nb2[k] = (double)100 + 0; nbr2[k++] = 100;
+                nb2[k] = 100; nbr2[k++] = 100;
                 nb2[k] = 160; nbr2[k++] = 100;
                 nb2[k] = 160; nbr2[k++] = 0;
 
